@@ -1,0 +1,42 @@
+using UnityEngine;
+
+namespace BlockBlastTwo
+{
+	public class BossCansLogic : PlayObjectBaseLogic
+	{
+        private BossCansUI uiObject;
+
+		public override void OnCreate()
+		{
+			base.OnCreate ();
+			objectLives = 14;
+		}
+		public override bool GetCanBeTouched()
+		{
+			return false;
+		}
+		public override bool GetCanBeHitByNeighbor()
+		{
+			return true;
+		}
+		public override bool GetIsFallDown()
+		{
+			return false;
+		}
+
+		public override PlayObjectBaseUI CreatePlayObjectUI()
+		{
+            uiObject = (UnityEngine.Object.Instantiate(PrefabsReferance.instance.Cans) as GameObject).GetComponent<BossCansUI>();
+            return uiObject;
+		}
+
+        public override void OnHit(HitTreeData hitter, CounterByReferance counter)
+        {
+            if (uiObject != null)
+            {
+                uiObject.OnPlayobjectDestroyed(hitter.hitData.playObject);
+            }
+            base.OnHit(hitter, counter);
+        }
+    }
+}

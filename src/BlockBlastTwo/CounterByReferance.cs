@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using TMPro;
+using MatchThreeTwo;
+
+namespace BlockBlastTwo
+{
+    public class CounterByReferance
+    {
+        public int counter;
+
+        public CounterByReferance()
+        {
+        }
+
+        public bool IsFinish()
+        {
+            return (counter <= 0);
+        }
+    }
+
+}

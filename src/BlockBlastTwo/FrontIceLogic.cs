@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace BlockBlastTwo
+{
+    public class FrontIceLogic : PlayObjectBaseLogic
+    {
+        public override bool GetCanBeTouched()
+        {
+            return false;
+        }
+
+        public override bool GetIsMain()
+        {
+            return false;
+        }
+
+        public override bool GetIsFallDown()
+        {
+            return false;
+        }
+
+        public override bool GetIsBlockTileTouch()
+        {
+            return true;
+        }
+
+        public override PlayObjectBaseUI CreatePlayObjectUI()
+        {
+            return MonoBehaviour.Instantiate(PrefabsReferance.instance.FrontIce).GetComponent<PlayObjectBaseUI>();
+        }
+    }
+}

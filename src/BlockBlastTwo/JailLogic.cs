@@ -1,0 +1,42 @@
+using UnityEngine;
+
+namespace BlockBlastTwo
+{
+	public class JailLogic : PlayObjectBaseLogic
+	{
+		public override bool GetCanBeTouched()
+		{
+			return false;
+		}
+
+		public override bool GetIsMain()
+		{
+			return false;
+		}
+
+		public override bool GetIsFallDown()
+		{
+			return false;
+		}
+
+		public override bool GetIsBlockTileTouch()
+		{
+			return true;
+		}
+
+		public override bool GetIsBlockFallDown()
+		{
+			return true;
+		}
+
+		public override int GetDestroyPriority()
+		{
+			return 1;
+		}
+
+		public override PlayObjectBaseUI CreatePlayObjectUI()
+		{
+			return GameObject.Instantiate (PrefabsReferance.instance.Jail).GetComponent<PlayObjectBaseUI> ();
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace BlockBlastTwo {
+    public class LegoColorLogic : PlayObjectBaseLogic {
+        public override bool GetCanBeTouched() {
+            return false;
+        }
+        public override bool GetCanBeHitByNeighbor() {
+            return true;
+        }
+        public override bool GetIsFallDown() {
+            return false;
+        }
+
+        public override CanBeHitTypes GetCanBeHitType() {
+            return CanBeHitTypes.SAME_COLOR;
+        }
+
+        public override PlayObjectBaseUI CreatePlayObjectUI() {
+            GameObject prefab = PrefabsReferance.instance.LegoColor;
+            return Object.Instantiate(prefab).GetComponent<PlayObjectBaseUI>();
+        }
+
+    }
+}

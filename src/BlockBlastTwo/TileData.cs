@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace BlockBlastTwo
+{
+    public class TileData 
+    {
+
+        public int X;
+        public int Y;
+        public bool Exist;
+        public int BackPlayObject;
+        public int MainPlayObject;
+        public int FrontPlayObject;
+    }
+}

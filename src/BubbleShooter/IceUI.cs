@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace BubbleShooter
+{
+    public class IceUI : BallBaseUI
+    {
+        public SpriteRenderer MainSprite;
+
+        public override void OnCreate()
+        {
+            transform.localScale = GraphicHelper.GetScaleToBallSize(MainSprite.sprite);
+            base.OnCreate();
+        }
+    }
+}

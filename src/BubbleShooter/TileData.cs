@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace BubbleShooter
+{
+    public class TileData
+    {
+        public int X;
+        public int Y;
+        public bool Exist;
+        public int BackPlayObject;
+        public int MainPlayObject;
+        public int FrontPlayObject;
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * Lists button kinds; NotDefined is first, so it is the zero default.
+ */
+using UnityEngine;
+
+public enum ButtonTypes
+	{
+		NotDefined,
+		Previous,
+		Next,};

@@ -1,0 +1,17 @@
+/*
+ * Stats starts a player-stats load on a GoogleApiClient and returns a PendingResult.
+ * Stats_LoadPlayerStatsResult extends Result with access to the loaded PlayerStats.
+ */
+namespace Com.Google.Android.Gms.Games.Stats
+{
+    public interface Stats
+    {
+        Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(
+            Com.Google.Android.Gms.Common.Api.GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+    }
+
+    public interface Stats_LoadPlayerStatsResult : Com.Google.Android.Gms.Common.Api.Result
+    {
+        PlayerStats getPlayerStats();
+    }
+}

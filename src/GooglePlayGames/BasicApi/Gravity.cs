@@ -1,0 +1,14 @@
+/*
+ * Popup placement values with explicit numbers, as passed to SetGravityForPopups.
+ */
+namespace GooglePlayGames.BasicApi
+{
+    public enum Gravity
+    {
+        TOP = 48,
+        BOTTOM = 80,
+        LEFT = 3,
+        RIGHT = 5,
+        CENTER_HORIZONTAL = 1
+    }
+}

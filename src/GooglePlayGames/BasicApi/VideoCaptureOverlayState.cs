@@ -1,0 +1,14 @@
+/*
+ * Capture overlay states; Unknown is -1, and zero is left unnamed.
+ */
+namespace GooglePlayGames.BasicApi
+{
+    public enum VideoCaptureOverlayState
+    {
+        Unknown = -1,
+        Shown = 1,
+        Started = 2,
+        Stopped = 3,
+        Dismissed = 4,
+    }
+}

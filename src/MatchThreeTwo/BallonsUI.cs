@@ -1,0 +1,69 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace MatchThreeTwo
+{
+	public class BallonsUI : PlayObjectBaseUI
+	{
+		public SpriteRenderer MainSprite;
+		public Sprite[] Sprites;
+		public override void Init()
+		{
+			base.Init();
+			if(objectLogic.CurrentTile != null)
+            	MainSprite.sprite = Sprites[(int)objectLogic.SubType - 1];
+			transform.SetParent(Board.instance.BoardParent, false);
+			transform.localScale = GraphicHelper.GetScaleToTileSize(MainSprite.sprite);
+			gameObject.SetActive(true);
+		}
+
+		public IEnumerator SwitchTiles(Tile otherTile, System.Action action, CounterByReferance counter, int delayIndex)
+		{
+			counter.counter++;
+			yield return new WaitForSeconds(delayIndex *0.2f);
+			SpriteRenderer[] childs = GetComponentsInChildren<SpriteRenderer>();
+			for (int i = 0; i < childs.Length; i++)
+			{
+				childs[i].sortingOrder += 4;
+			}
+			Vector3 myTilePos = objectLogic.CurrentTile.GetPosition();
+			Vector3 otherTilePos = otherTile.GetPosition();
+			Vector3 jumpPos = new Vector3(myTilePos.x + (otherTilePos.x - myTilePos.x) * 0.5f , otherTilePos.y + Board.instance.GetWorldTileSize() * 0.5f , 0);
+			Transform otherObject = otherTile.GetMainObject() == null ? null : otherTile.GetMainObject().GetUI().transform;
+			float startTime = Time.time;
+			float normalize = 0f;
+			float duration = 0.3f;
+			while (normalize < 1)
+			{
+				normalize = (Time.time - startTime) / (duration*0.5f);
+				normalize = normalize > 1 ? 1 : normalize;
+				transform.position = Vector3.Lerp(myTilePos, jumpPos, normalize);
+				yield return null;
+			}
+			startTime = Time.time;
+			normalize = 0f;
+			while (normalize < 1)
+			{
+				normalize = (Time.time - startTime) / (duration *0.5f);
+				normalize = normalize > 1 ? 1 : normalize;
+				transform.position = Vector3.Lerp(jumpPos, otherTilePos, normalize);
+				if (otherObject != null) otherObject.position =Vector3.Lerp(otherTilePos, myTilePos, normalize);
+				yield return null;
+			}
+			if (otherObject != null)
+			{
+				otherObject.transform.localPosition = GraphicHelper.GetPositionInBoardLocal(objectLogic.CurrentTile.GetX(), objectLogic.CurrentTile.GetY());
+				
+			}
+			transform.transform.localPosition = GraphicHelper.GetPositionInBoardLocal(otherTile.GetX(), otherTile.GetY());
+			action.Invoke();
+			counter.counter--;
+
+			for (int i = 0; i < childs.Length; i++)
+			{
+				childs[i].sortingOrder -= 4;
+			}
+		}
+	}
+}

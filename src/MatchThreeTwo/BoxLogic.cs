@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace MatchThreeTwo
+{
+    public class BoxLogic : PlayObjectBaseLogic
+    {
+
+        public override bool GetCanBeHitByNeighbor()
+        {
+            return true;
+        }
+
+        public override bool GetIsFallDownVerticalOnly()
+        {
+            return true;
+        }
+
+        public override PlayObjectBaseUI CreatePlayObjectUI()
+        {
+            return Instantiate(PrefabsReferance.instance.Box).GetComponent<PlayObjectBaseUI>();
+        }
+    }
+}

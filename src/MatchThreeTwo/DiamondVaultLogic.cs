@@ -1,0 +1,48 @@
+using System;
+using UnityEngine;
+
+namespace MatchThreeTwo
+{
+    public class DiamondVaultLogic : PlayObjectBaseLogic
+    {
+        DiamondVaultUI uiObject;
+        bool canExplode = false;
+        public override void OnCreate()
+        {
+            base.OnCreate();
+            GameHandler.instance.OnMoveFinishEvent += OnMoveFinish;
+        }
+
+        private void OnMoveFinish()
+        {
+            canExplode = !canExplode;
+            if (uiObject != null)
+                uiObject.ToggleState(canExplode);
+        }
+
+        public override bool GetCanBeTouched()
+        {
+            return false;
+        }
+
+        public override PlayObjectBaseLogic.CanBeHitTypes GetCanBeHitType()
+        {
+            return canExplode ? CanBeHitTypes.EXPLODE_BY_NEIGHBOR : CanBeHitTypes.NON;
+        }
+
+        public override bool GetCanBeHitByNeighbor()
+        {
+            return true;
+        }
+
+        public override bool GetIsFallDown()
+        {
+            return false;
+        }
+        public override PlayObjectBaseUI CreatePlayObjectUI()
+        {
+            uiObject = UnityEngine.Object.Instantiate(PrefabsReferance.instance.DiamondVault).GetComponent<DiamondVaultUI>();
+            return uiObject;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+namespace MatchThreeTwo
+{
+public class LegoWhiteLogic : PlayObjectBaseLogic
+{
+    public override bool GetCanBeTouched()
+    {
+        return false;
+    }
+
+
+    public override bool GetCanBeHitByNeighbor()
+    {
+        return true;
+    }
+
+
+    public override bool GetIsFallDown()
+    {
+        return false;
+    }
+
+    public override PlayObjectBaseUI CreatePlayObjectUI()
+    {
+        return Instantiate(PrefabsReferance.instance.LegoWhite).GetComponent<PlayObjectBaseUI>();
+    }
+
+}
+}

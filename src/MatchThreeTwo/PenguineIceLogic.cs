@@ -1,0 +1,31 @@
+namespace MatchThreeTwo
+{
+    public class PenguineIceLogic : PlayObjectBaseLogic
+    {
+
+        public override void OnCreate()
+        {
+            base.OnCreate();
+            objectLives = 4;
+        }
+
+        public override bool GetCanBeTouched()
+        {
+            return false;
+        }
+
+        public override bool GetCanBeHitByNeighbor()
+        {
+            return true;
+        }
+
+        public override bool GetIsFallDown()
+        {
+            return objectLives <= 1;
+        }
+        public override PlayObjectBaseUI CreatePlayObjectUI()
+        {
+            return UnityEngine.Object.Instantiate(PrefabsReferance.instance.PengiunIce).GetComponent<PlayObjectBaseUI>();
+        }
+    }
+}

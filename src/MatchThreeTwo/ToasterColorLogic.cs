@@ -1,0 +1,57 @@
+using UnityEngine;
+
+namespace MatchThreeTwo
+{
+    public class ToasterColorLogic : PlayObjectBaseLogic
+    {
+        ToasterColorUI uiObject;
+        public ToasterColorLogic() { }
+        public override void OnCreate()
+        {
+            base.OnCreate();
+            objectLives = 5;
+        }
+
+        private void CreateToast()
+        {
+            System.Func<Vector3> objAction = null;
+            if (LevelObjectives.instance.IsObjective(this))
+                objAction = () => LevelObjectives.instance.OnPlayobjectDestroyed(this, false);
+
+
+            if (uiObject != null)
+                uiObject.StartCoroutine(uiObject.CreateToast(objAction));
+            else 
+                objAction?.Invoke();
+        }
+
+        public override void OnHit(HitTreeData hitter, CounterByReferance counter, bool ignoreCreation)
+        {
+            if (GetCanBeHitType() == CanBeHitTypes.SAME_COLOR && hitter.hitData.playObject.SubType != SubType)
+                return;
+
+            CreateToast();
+            base.OnHit(hitter, counter, ignoreCreation);
+        }
+        public override bool GetCanBeTouched()
+        {
+            return false;
+        }
+
+        public override bool GetCanBeHitByNeighbor()
+        {
+            return true;
+        }
+
+        public override CanBeHitTypes GetCanBeHitType()
+        {
+            return CanBeHitTypes.SAME_COLOR;
+        }
+        public override PlayObjectBaseUI CreatePlayObjectUI()
+        {
+            uiObject = Instantiate(PrefabsReferance.instance.ToasterColor).GetComponent<ToasterColorUI>();
+
+            return uiObject;
+        }
+    }
+}

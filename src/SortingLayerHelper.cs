@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SortingLayerHelper : MonoBehaviour
+{
+    private SpriteRenderer rend;
+    private static Dictionary<int, int> convertDic;
+    private static SortingLayerHelper instance = null;
+
+    void Awake()
+    {
+        instance = this;
+        rend = GetComponentInChildren<SpriteRenderer>();
+    }
+
+    private static void init()
+    {
+        convertDic = new Dictionary<int, int>();
+        for (int i = 1; i <= 111; i++)
+        {
+            instance.rend.sortingLayerName = i.ToString();
+            convertDic.Add(i, instance.rend.sortingLayerID);
+        }
+    }
+
+    public static int GetID(int id)
+    {
+        if (convertDic == null)
+        {
+            init();
+        }
+        return convertDic[id];
+    }
+}

@@ -1,0 +1,8 @@
+public class StartGameBoostData
+{
+	public int A;
+
+	public int B;
+
+	public int C;
+}

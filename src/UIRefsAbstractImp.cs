@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class UIRefsAbstractImp : UIRefsAbstract
+{
+
+	void Awake()
+	{
+		UIRefsAbstract.instance = this;
+
+	}
+
+}
