@@ -206,7 +206,7 @@ public class Audio : MonoBehaviour
                         if (OverRideEvents.instance.GetMapSceneName() == "TreeEventMap" 
                             || OverRideEvents.instance.GetMapSceneName() == "HillEventMap")
                         {
-                            BubbleShooter.LevelsMapData.BeforeSceneChange();
+                            LevelsMapData.BeforeSceneChange();
                             UnityEngine.SceneManagement.SceneManager.LoadScene("Map");
                         }
                         else

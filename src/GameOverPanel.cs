@@ -290,7 +290,7 @@ public class GameOverPanel : MenuPanel, IManageStart
     /// gets null instead of the data object, DenyNewValues is not called, and the share area is set
     /// after the ad check. Changes to one overload usually need the same change in the other.
     /// </summary>
-    public void SetUp(bool win, bool reward, int score, int movesUsed, int trysToWin)
+    public void SetUp(bool win, bool reward, int score, int movesUsed, int trysToWin = 0)
     {
         PlayerPrefs.SetInt("lstgmwn", win ? 1 : 0);
         int levelIndex = OverRideEvents.instance.GetCurrentLevel();

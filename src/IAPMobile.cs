@@ -5,7 +5,6 @@
  * player as a buyer, then runs and removes it.
  */
 using UnityEngine.Events;
-using UnityEngine.Purchasing;
 using System.Collections.Generic;
 using UnityEngine;
 using System;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using PurchaseVerification;
 
 public class NoMovesPanel : MenuPanel, IManageStart {
 

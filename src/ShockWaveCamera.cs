@@ -38,7 +38,7 @@ public class ShockWaveCamera : MonoBehaviour
     public float max_force;
     public float duration;
 
-    public void RunEffect(Vector3 worldPos,float size)
+    public void RunEffect(Vector3 worldPos,float size = 1f)
     {
         center = Camera.main.WorldToViewportPoint(worldPos);
         center.y *= 1.6f;

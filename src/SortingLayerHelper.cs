@@ -7,6 +7,14 @@ public class SortingLayerHelper : MonoBehaviour
     private static Dictionary<int, int> convertDic;
     private static SortingLayerHelper instance = null;
 
+    /// <summary>
+    /// Layer numbers for GetID: the tiles' base sprites sit on layer "2", the blocks' layer.
+    /// </summary>
+    public static class TileIndex
+    {
+        public const int BaseSprites = 2;
+    }
+
     void Awake()
     {
         instance = this;

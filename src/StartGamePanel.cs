@@ -260,7 +260,7 @@ public class StartGamePanel : MenuPanel, IManageStart
 
 	public static void PlayLevel(int level, int fakeDisplayLevel, string json = "")
 	{
-		if (Common.GAME_MODE == MainMenu.GameMode.Normal)
+		if (Common.GAME_MODE == Common.EGAME_MODE.NORMAL)
 		{
 			LastLevelPlayed = level;
 		}
@@ -268,7 +268,7 @@ public class StartGamePanel : MenuPanel, IManageStart
 		int num2 = OverRideEvents.instance.GetFileLevel(level)[1];
 		string text = (!json.Equals(string.Empty)) ? json : SaveAndReadFromFile.ReadFile(num, Application.dataPath + "/Resources/Json/", string.Empty);
 		StartGameBoostData startGameBoostData = new StartGameBoostData();
-		if (Common.GAME_MODE == MainMenu.GameMode.Normal && EventStartLevelWithBoost.IsOpen())
+		if (Common.GAME_MODE == Common.EGAME_MODE.NORMAL && EventStartLevelWithBoost.IsOpen())
 		{
 			int progress = EventStartLevelWithBoost.GetProgress();
 			if (progress >= 1)

@@ -975,9 +975,9 @@ namespace BlockBlastTwo
 				/// <param name="subType">Sub type.</param>
 				public PlayObjectBaseLogic CommonCreateNewPlayObject(Tile tile,
 					PlayObjectBaseLogic.PlayObjectType mainType,
-					PlayObjectBaseLogic.PlayObjectColor subType,
-					bool disableEvents,
-					bool createUI, int customID = 0,bool createdFromSaveState = false)
+					PlayObjectBaseLogic.PlayObjectColor subType = PlayObjectBaseLogic.PlayObjectColor.NON,
+					bool disableEvents = false,
+					bool createUI = true, int customID = 0,bool createdFromSaveState = false)
 				{
 					PlayObjectBaseLogic playObject = CreatePlayObject<PlayObjectBaseLogic>(mainType,customID);
 
@@ -1068,7 +1068,7 @@ namespace BlockBlastTwo
 				/// <summary>
 				///     gets the tiles arround the center tile within the offset in the row of the x.
 				/// </summary>
-				public List<Tile> GetRowX(int x, int offset)
+				public List<Tile> GetRowX(int x, int offset = 0)
 				{
 					List<Tile> tiles = new List<Tile>();
 					for (int i = -offset; i <= offset; ++i)
@@ -1094,7 +1094,7 @@ namespace BlockBlastTwo
 				/// <summary>
 				///     gets the tiles arround the center tile within the offset in the row of the y.
 				/// </summary>
-				public List<Tile> GetRowY(int y, int offset)
+				public List<Tile> GetRowY(int y, int offset = 0)
 				{
 					List<Tile> tiles = new List<Tile>();
 
@@ -1135,7 +1135,7 @@ namespace BlockBlastTwo
 					return tiles;
 				}
 
-				public List<Tile> GetTilesOfColor(PlayObjectBaseLogic.PlayObjectColor color, PlayObjectBaseLogic hitter)
+				public List<Tile> GetTilesOfColor(PlayObjectBaseLogic.PlayObjectColor color, PlayObjectBaseLogic hitter = null)
 				{
 					List<Tile> colorTileList = new List<Tile>();
 
@@ -1162,7 +1162,7 @@ namespace BlockBlastTwo
 					return colorTileList;
 				}
 
-				public List<Tile> GetTilesAllColors(bool onlyNormalCubes)
+				public List<Tile> GetTilesAllColors(bool withSpecialCubes = true)
 				{
 					List<Tile> allTiles = new List<Tile>();
 

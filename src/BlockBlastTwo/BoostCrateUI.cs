@@ -1,4 +1,5 @@
 using UnityEngine;
+using static BlockBlastTwo.PlayObjectBaseLogic;
 
 namespace BlockBlastTwo
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
-using UtilitySystems;
 
 namespace BlockBlastTwo
 {
@@ -65,7 +63,7 @@ namespace BlockBlastTwo
 			clone.GetComponent<CurveLerp> ().Show (movePosition);
 		}
 		public void OnPlayobjectDestroyed(PlayObjectBaseLogic incomingObjectLogic){
-			if (incomingObjectLogic == null || incomingObjectLogic.MainType != PlayObjectType.NORMAL_CUBE)
+			if (incomingObjectLogic == null || incomingObjectLogic.MainType != PlayObjectBaseLogic.PlayObjectType.NORMAL_CUBE)
 				return;
 
 			var objectiveMovePosition = transform.position;

@@ -1,5 +1,4 @@
 namespace BlockBlastTwo {
-using MEC;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,7 +8,7 @@ public class BreakEffect : MonoBehaviour {
     public List<GameObject> masks = new List<GameObject>();
     List<Sprite> SpriteEffectsCreated = new List<Sprite>();
     List<Dictionary<Sprite, List<GameObject>>> Pool = new List<Dictionary<Sprite, List<GameObject>>>();
-    void Start() {
+    void Awake() {
         if (instance == null) {
             instance = this;
             if (masks.Count == 0) {

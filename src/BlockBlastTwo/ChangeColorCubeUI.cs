@@ -84,7 +84,7 @@ namespace BlockBlastTwo
             BackGlow.gameObject.SetActive(false);
         }
 
-        public IEnumerator ChangeColor(PlayObjectColor subType,CounterByReferance counter) 
+        public IEnumerator ChangeColor(PlayObjectBaseLogic.PlayObjectColor subType,CounterByReferance counter) 
         {
             yield return new WaitForSeconds(Random.Range(0, 0.15f * 2));
             MainSprite.sprite = ReferanceHandler.instance.Items[(int)objectLogic.SubType - 1];

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MEC;
 namespace BlockBlastTwo {
 public class ColorDestroyEffect : MonoBehaviour {
     [Range(0.01f,0.23f)]

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
-using TMPro;
 using MatchThreeTwo;
 
 namespace BlockBlastTwo

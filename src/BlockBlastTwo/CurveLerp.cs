@@ -35,7 +35,7 @@ namespace BlockBlastTwo
 
         public float bendMultiplyN = 1;
 
-        public void Show(Vector3 target, bool destroy, Action onFinish = null)
+        public void Show(Vector3 target, bool destroy = true, Action onFinish = null)
         {
             transform.localEulerAngles = Vector3.zero;
 

@@ -257,7 +257,7 @@ namespace BlockBlastTwo
             ColorDestroyEffect.CacheLightningEffect();
             // The objectives panel opens only for players, and only when the tutorial panel has
             // not already shown.
-            if (!BotActive && !TutorialInGamePanel.instance.showed)
+            if (!BotActive && !MatchThreeTwo.TutorialInGamePanel.instance.showed)
                 UIStartObjectivesPanel.instance.Show(null);
         }
         /// <summary>
@@ -412,7 +412,7 @@ namespace BlockBlastTwo
                 BlockBlast2Bot.Log("OnTouchUpTile a");
                 return;
             }
-            if (CanClick && BoostsHandler.instance.BoostActive != BoostsHandler.BoostType.non)
+            if (CanClick && BoostsHandler.instance.BoostActive != BoostsHandler.BoostsTypes.Non)
             {
                 CanClick = false;
                 gameOverData.useBooster = true;

@@ -88,7 +88,7 @@ namespace BlockBlastTwo
             }
         }
 
-        public void LoadState(string key, bool onlyObjectives)
+        public void LoadState(string key, bool onlyObjectives = false)
         {
             if (!savedStates.ContainsKey(key))
             {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
-using TMPro;
 using MatchThreeTwo;
 
 namespace BlockBlastTwo
@@ -32,16 +30,16 @@ namespace BlockBlastTwo
                 return MatchThreeTwo.Board.instance.BoardParent;
         }
 
-        public static Vector3 GetScaleToTileSize(Sprite referanceSprite, float multiply)
+        public static Vector3 GetScaleToTileSize(Sprite referanceSprite, float sizeMultiplyVal = 1f)
         {
-            float size = GetTileSize() * multiply;
+            float size = GetTileSize() * sizeMultiplyVal;
             float scale = size / referanceSprite.bounds.size.x;
             return new Vector3(scale, scale, 0);
         }
 
-        public static Vector3 GetScaleToTileSizeWorld(Sprite referanceSprite, float multiply)
+        public static Vector3 GetScaleToTileSizeWorld(Sprite referanceSprite, float sizeMultiplyVal = 1f)
         {
-            float size = GetWorldTileSize() * multiply;
+            float size = GetWorldTileSize() * sizeMultiplyVal;
             float scale = size / referanceSprite.bounds.size.x;
             return new Vector3(scale, scale, 0);
         }

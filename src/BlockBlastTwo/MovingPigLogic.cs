@@ -82,7 +82,7 @@ namespace BlockBlastTwo
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
             GameObject prefab = PrefabsReferance.instance.MovingPig;
-            uiObject = Object.Instantiate(prefab).GetComponent<MovingPigUI>();
+            uiObject = GameObject.Instantiate(prefab).GetComponent<MovingPigUI>();
 
             return uiObject;
         }

@@ -31,7 +31,7 @@ namespace BlockBlastTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            uiObject = Instantiate(PrefabsReferance.instance.OrangeJar).GetComponent<OrangeJarUI>();
+            uiObject = GameObject.Instantiate(PrefabsReferance.instance.OrangeJar).GetComponent<OrangeJarUI>();
             return uiObject;
         }
 

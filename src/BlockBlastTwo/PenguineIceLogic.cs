@@ -27,7 +27,7 @@ namespace BlockBlastTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            return Instantiate(PrefabsReferance.instance.PengiunIce).GetComponent<PlayObjectBaseUI>();
+            return GameObject.Instantiate(PrefabsReferance.instance.PengiunIce).GetComponent<PlayObjectBaseUI>();
         }
     }
 }

@@ -70,7 +70,7 @@ namespace BlockBlastTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            uiObject = Instantiate(PrefabsReferance.instance.PinkCandy).GetComponent<PinkCandyUI>();
+            uiObject = GameObject.Instantiate(PrefabsReferance.instance.PinkCandy).GetComponent<PinkCandyUI>();
             return uiObject;
         }
     }

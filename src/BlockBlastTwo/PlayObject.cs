@@ -33,7 +33,9 @@ namespace BlockBlastTwo {
             FallBlock,
             StayBlock,
             Spreading,
-            MissionKey
+            MissionKey,
+            LIGHTNING,
+            HMissleIn
         };
 
         public enum PlayObjectColor
@@ -94,7 +96,7 @@ namespace BlockBlastTwo {
 
         void Start()
         {
-            AnimationListener aaa = GetComponentInChildren<AnimationListener>();
+            MatchThreeTwo.AnimationListener aaa = GetComponentInChildren<MatchThreeTwo.AnimationListener>();
         }
 
         public void Init(PlayObjectType type, PlayObjectColor colorType)

@@ -13,7 +13,9 @@ namespace BlockBlastTwo
         {
             EMPTY_TILE = 100,
             NON = 0,
+            DISABLE = 0,
             NORMAL_CUBE = 1,
+            IGNORE_CHECK = 1,
             MISSLE_HORIZONTAL = 2,
             MISSLE_VERTICAL = 3,
             BOMB = 4,
@@ -134,6 +136,7 @@ namespace BlockBlastTwo
         {
             NON = 0,
             A = 1,
+            COLOR1 = 1,
             B = 2,
             C = 3,
             D = 4,
@@ -146,7 +149,13 @@ namespace BlockBlastTwo
             ALL,
             SAME_COLOR,
             BOOST,
-            NON
+            NON,
+            NORMAL,
+            STOP_CONTROLL,
+            CanBeHit,
+            OnlyByNeighbor,
+            ROCKETSHIP,
+            ROCKETSHIP_SPECIAL
         }
         public enum ZOrder
         {
@@ -407,7 +416,7 @@ namespace BlockBlastTwo
         {
             OnBoostCombineEffectEvent?.Invoke(isClicked);
         }
-        public virtual void DestroySelfDisableEffect(bool force, bool disableEvents)
+        public virtual void DestroySelfDisableEffect(bool force, bool disableEvents = false)
         {
             OnDestroySelfDisableEffectEvent?.Invoke(force, disableEvents);
 

@@ -60,7 +60,7 @@ namespace BlockBlastTwo
                 Destruct(false);
             }
         }
-        public virtual void Destruct(bool disableEvents)
+        public virtual void Destruct(bool disableEvents = false)
         {
             if (!disableEvents)
             {

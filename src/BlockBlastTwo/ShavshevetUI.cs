@@ -17,7 +17,7 @@ namespace BlockBlastTwo
             transform.localScale = GraphicHelper.GetScaleToTileSize(SizeRef.sprite);
             gameObject.SetActive(true);
         }
-		public IEnumerator ShowHitEffect(PlayObjectColor color, bool destroy, CounterByReferance counter, Action onFinish)
+		public IEnumerator ShowHitEffect(PlayObjectBaseLogic.PlayObjectColor color, bool destroy, CounterByReferance counter, Action onFinish)
 		{
 			if (destroy)
 			{
@@ -56,7 +56,7 @@ namespace BlockBlastTwo
 			{
                 if (!objectLogic.disableBreakEffect)
                 {
-					StartCoroutine(ShowHitEffect(PlayObjectColor.A, true, counter, delegate
+					StartCoroutine(ShowHitEffect(PlayObjectBaseLogic.PlayObjectColor.A, true, counter, delegate
 					{
 						base.OnHitEvent(data, counter);
 					}));

@@ -80,10 +80,7 @@ namespace BlockBlastTwo
                 PlayObjectBaseLogic newObject = Board.instance.CommonCreateNewPlayObject(
                     spreadToTile,
                     PlayObjectType.SPREADING,
-                    PlayObjectColor.NON,
-                    destroyIfThereIsLowerObectInTile: false, 
-                    UseStartEffect: true,
-                    setExtraClick: 0);
+                    PlayObjectColor.NON);
             };
             if (spreadingUI != null)
             {

@@ -18,7 +18,7 @@ namespace BlockBlastTwo
 
 
 
-        public static Task CreateTask(bool forceMainThread, CounterByReferance counter)
+        public static Task CreateTask(bool forceMainThread = false, CounterByReferance counter = null)
         {
             Task task = new Task(counter);
 
@@ -34,7 +34,7 @@ namespace BlockBlastTwo
             return task;
         }
 
-        public static TimedTask CreateTimedTask(bool forceMainThread, float waitTime, CounterByReferance counter)
+        public static TimedTask CreateTimedTask(bool forceMainThread, float waitTime, CounterByReferance counter = null)
         {
             TimedTask task = new TimedTask(waitTime, counter);
 

@@ -600,7 +600,7 @@ namespace BlockBlastTwo
             return null;
         }
 
-        public PlayObjectBaseLogic GetTouchableObject(bool userClicked)
+        public PlayObjectBaseLogic GetTouchableObject(bool userClicked = false)
         {
             for (int i = 0; i < ObjectsInTile.Count; i++)
             {

@@ -133,7 +133,7 @@ namespace BlockBlastTwo
             }
             SetScoreBarFill(0);
         }
-        void SetRefrances()
+        protected virtual void SetRefrances()
         {
             if (LevelObjectives.instance == null)
             {

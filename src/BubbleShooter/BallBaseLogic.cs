@@ -28,7 +28,12 @@ namespace BubbleShooter
             ALL,
             SAME_COLOR,
             BOOST,
-            NON
+            NON,
+            NEIGHBOR,
+            DIRECT,
+            MANDATORY,
+            NO_BOOST,
+            HAS_MAIN
         }
 
         public enum ChangeDirectionType
@@ -92,6 +97,26 @@ namespace BubbleShooter
             JELLY = 49,
             RESCUE = 50,
             MINI_BOMB = 51,
+            BubbleRotaterA = 300,
+            BubbleRotaterE,
+            ObstacleGrowingSpeederA,
+            ObstacleGrowingSpeederE,
+            RainbowBallSpeedDescendA,
+            RainbowBallSpeedDescendE,
+            BubbleSlowerA,
+            BubbleSlowerE,
+            BubbleChestA,
+            BubbleChestC,
+            RainbowColorCodeSpreaderA,
+            RainbowColorCodeSpreaderD,
+            BallColorRemoverA,
+            BallColorRemoverD,
+            BallColorGravityA,
+            BallColorGravityD,
+            RainbowBallSpeedRotateA,
+            RainbowBallSpeedRotateD,
+            RainbowBallSpeedWidenerA,
+            RainbowBallSpeedWidenerD,
 
         }
         public BallObjectType MainType;

@@ -65,7 +65,7 @@ namespace BubbleShooter
             effect.transform.position = transform.position;
             effect.transform.localScale = Vector3.one;
             Vector3 curveSpinTo = otherTilePos;
-            CurveLerp script = effect.GetComponent<CurveLerp>();
+            BlockBlastTwo.CurveLerp script = effect.GetComponent<BlockBlastTwo.CurveLerp>();
             script.duration = 0.7f;
             script.bendMultiplyP = .3f;
             script.bendMultiplyN = .3f;

@@ -76,7 +76,7 @@ namespace BubbleShooter
 
         public override Sprite GetBoostSprite(int index, Sprite origin)
         {
-            return SpritesRef.instance.BottonBarBoostSprits[index - 1];
+            return ReferanceHandler.instance.BottonBarBoostSprits[index - 1];
         }
         public override string GetBoostKey(int index)
         {
@@ -97,7 +97,7 @@ namespace BubbleShooter
 
         public override Sprite GetBoostPSprite(int index, Sprite origin)
         {
-            return SpritesRef.instance.InGameBoostSprits[index - 1];
+            return ReferanceHandler.instance.InGameBoostSprits[index - 1];
         }
         public override string GetBoostPKey(int index)
         {

@@ -284,7 +284,7 @@ namespace BubbleShooter
             return BallBaseLogic.BallObjectColor.NON;
         }
 
-        public static BallBaseLogic CommonCreateBall(BallBaseLogic.BallObjectType main, BallBaseLogic.BallObjectColor sub, Tile tile)
+        public static BallBaseLogic CommonCreateBall(BallBaseLogic.BallObjectType main, BallBaseLogic.BallObjectColor sub, Tile tile = null)
         {
             var ball = CreatePlayObject<BallBaseLogic>(main);
             ball.SetTypes(main, sub);

@@ -214,7 +214,7 @@ namespace BubbleShooter
                         continue;
                     for (int j = 0; j < tile.BallsInTile.Count; j++)
                     {
-                        if (tile.BallsInTile[j].GetIsPassThrough() || tile.BallsInTile[j].GetChangeDirection() != BallBaseLogic.ReflactDirection.Non)
+                        if (tile.BallsInTile[j].GetIsPassThrough() || tile.BallsInTile[j].GetChangeDirection() != BallBaseLogic.ChangeDirectionType.NON)
                             continue;
                         ballHitted = tile.BallsInTile[j];
                     }

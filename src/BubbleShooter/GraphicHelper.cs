@@ -5,7 +5,7 @@ namespace BubbleShooter
 {
     public class GraphicHelper
     {
-        public static Vector3 GetScaleToBallSize(Sprite  referanceSprite,float multiply)
+        public static Vector3 GetScaleToBallSize(Sprite  referanceSprite,float multiply = 1)
         {
             float ballDiameter = GameGrid.instance.BallRadius * multiply;
             float scaleX = ballDiameter / referanceSprite.bounds.size.x;

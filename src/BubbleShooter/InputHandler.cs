@@ -265,7 +265,7 @@ namespace BubbleShooter
 					hit2D.collider.gameObject.SetActive(false);
 					CalcRay(hit2D.point, direction, null,setActiveAtEnd, data);
 				}
-				else if(hitBall.logicBase.GetChangeDirection() != BallBaseLogic.ChangeDirection.NONE)
+				else if(hitBall.logicBase.GetChangeDirection() != BallBaseLogic.ChangeDirectionType.NON)
 				{
 					setActive = hit2D.collider.gameObject;
 					setActive.SetActive(false);

@@ -187,7 +187,7 @@ namespace BubbleShooter
 			mation.Play("Shake3");
 			mation.wrapMode = WrapMode.Loop;
 			yield return new WaitForSeconds(0.8f);
-			BallBaseLogic ball = GameGrid.CommonCreateBall(BallObjectType.JELLY, BallObjectColor.NON, tile);
+			BallBaseLogic ball = GameGrid.CommonCreateBall(BallBaseLogic.BallObjectType.JELLY, BallBaseLogic.BallObjectColor.NON, tile);
 			BallBaseUI tran = ball.GetUI();
 			tran.transform.position = logicBase.CurrentTile.GetWorldPosition();
 			float startTime = UnityEngine.Time.time;

@@ -87,7 +87,7 @@ namespace BubbleShooter {
             effect.transform.localScale = Vector3.one;
 
             Vector3 curveSpinTo = otherTilePos;
-            CurveLerp curveLerp = effect.GetComponent<CurveLerp>();
+            BlockBlastTwo.CurveLerp curveLerp = effect.GetComponent<BlockBlastTwo.CurveLerp>();
             curveLerp.duration = 0.7f;
             curveLerp.bendMultiplyP = 0.3f;
             curveLerp.bendMultiplyN = 0.3f;
@@ -116,7 +116,7 @@ namespace BubbleShooter {
             otherObject.position = this.holderTransform.position;
 
             curveSpinTo = myTilePos;
-            curveLerp = effect.GetComponent<CurveLerp>();
+            curveLerp = effect.GetComponent<BlockBlastTwo.CurveLerp>();
             curveLerp.duration = 0.7f;
             curveLerp.bendMultiplyP = 0.3f;
             curveLerp.bendMultiplyN = 0.3f;
@@ -145,7 +145,7 @@ namespace BubbleShooter {
             effect.transform.localScale = Vector3.one;
 
             curveSpinTo = otherTilePos;
-            curveLerp = effect.GetComponent<CurveLerp>();
+            curveLerp = effect.GetComponent<BlockBlastTwo.CurveLerp>();
             curveLerp.duration = 0.7f;
             curveLerp.bendMultiplyP = 0.3f;
             curveLerp.bendMultiplyN = 0.3f;

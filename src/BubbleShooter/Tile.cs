@@ -222,7 +222,7 @@ namespace BubbleShooter
         {
             for (int i = BallsInTile.Count - 1; i >= 0; i--)
             {
-                if (BallsInTile[i].MainType == BallObjectType.SPINNER_BIG_EDGE)
+                if (BallsInTile[i].MainType == BallBaseLogic.BallObjectType.SPINNER_BIG_EDGE)
                     continue;
 
                 BallsInTile[i].OnFall(counter, lowestY);
@@ -249,7 +249,7 @@ namespace BubbleShooter
 
         public bool CanAddShootingBall()
         {
-            return GetMainBall() == null || GetMainBall().MainType == BallObjectType.FOAM;
+            return GetMainBall() == null || GetMainBall().MainType == BallBaseLogic.BallObjectType.FOAM;
         }
 
         public BallBaseLogic GetMainBall()

@@ -32,7 +32,7 @@ namespace BubbleShooter
             while (datasCopy.Count > 0)
             {
 
-                BlockBlastTwo.CounterByReferance counterE = new BlockBlastTwo.CounterByReferance();
+                CounterByReferance counterE = new CounterByReferance();
                 // Items with a PhaseID below 0 never match any phase, so the list would never
                 // empty; this counter ends such a pass after 10000 phases.
                 saftey--;

@@ -1,4 +1,3 @@
-using BonusModes;
 using UnityEngine;
 
 namespace MatchThreeTwo

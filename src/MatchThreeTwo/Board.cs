@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using TileData = BlockBlastTwo.TileData;
 
 namespace MatchThreeTwo
 {
@@ -822,7 +823,7 @@ namespace MatchThreeTwo
             return ret;
         }
 
-        public PlayObjectBaseLogic CommonCreateNewPlayObject(Tile tile, PlayObjectBaseLogic.PlayObjectType mainType, PlayObjectBaseLogic.PlayObjectColor subType, bool disableEvents, bool createUI, int customID = 0, bool createdFromSaveState = false)
+        public PlayObjectBaseLogic CommonCreateNewPlayObject(Tile tile, PlayObjectBaseLogic.PlayObjectType mainType, PlayObjectBaseLogic.PlayObjectColor subType, bool disableEvents = false, bool createUI = true, int customID = 0, bool createdFromSaveState = false)
         {
 
             PlayObjectBaseLogic retMain = CreatePlayObject<PlayObjectBaseLogic>(mainType, customID);
@@ -884,7 +885,7 @@ namespace MatchThreeTwo
             return instance.BoardTiles[x][y];
         }
 
-        public List<Tile> GetRowX(int x, int offset)
+        public List<Tile> GetRowX(int x, int offset = 0)
         {
             List<Tile> outTiles = new List<Tile>();
             for (int i = -offset; i <= offset; ++i)
@@ -905,7 +906,7 @@ namespace MatchThreeTwo
             return outTiles;
         }
 
-        public List<Tile> GetRowY(int y, int offset)
+        public List<Tile> GetRowY(int y, int offset = 0)
         {
             List<Tile> outTiles = new List<Tile>();
             for (int i = 0; i < BoardTiles.Count; ++i)
@@ -926,7 +927,7 @@ namespace MatchThreeTwo
             return outTiles;
         }
 
-        public List<Tile> GetAroundTiles(Tile center, int distance)
+        public List<Tile> GetAroundTiles(Tile center, int distance = 1)
         {
             List<Tile> outTiles = new List<Tile>();
             for (int x = -distance; x <= distance; ++x)
@@ -945,7 +946,7 @@ namespace MatchThreeTwo
             return outTiles;
         }
 
-        public List<Tile> GetTilesOfColor(PlayObjectBaseLogic.PlayObjectColor color, PlayObjectBaseLogic hitter)
+        public List<Tile> GetTilesOfColor(PlayObjectBaseLogic.PlayObjectColor color, PlayObjectBaseLogic hitter = null)
         {
             List<Tile> tiles = new List<Tile>();
             for (int i = 0; i < BoardTiles.Count; ++i)
@@ -971,7 +972,7 @@ namespace MatchThreeTwo
             return tiles;
         }
 
-        public List<Tile> GetTilesAllColors(bool onlyNormalCubes)
+        public List<Tile> GetTilesAllColors(bool onlyNormalCubes = true)
         {
             List<Tile> tiles = new List<Tile>();
             for (int i = 0; i < BoardTiles.Count; ++i)

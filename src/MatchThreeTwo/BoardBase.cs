@@ -1,4 +1,3 @@
-using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -281,7 +280,7 @@ namespace MatchThreeTwo
 
         }
 
-        public static Vector3 GetScaleToTileSize(Sprite referanceSprite, float multiply)
+        public static Vector3 GetScaleToTileSize(Sprite referanceSprite, float multiply = 1)
         {
             //Get tilesize ratio for specific graphiccard. We got PlayObjectReferance from somewhere not Board so take this data in here
             float allSize = Board.instance.GetTileSize() * multiply;
@@ -289,7 +288,7 @@ namespace MatchThreeTwo
             return new Vector3(ratio, ratio, 0);
         }
 
-        public static Vector3 GetScaleToTileSizeWorld(Sprite referanceSprite, float multiply)
+        public static Vector3 GetScaleToTileSizeWorld(Sprite referanceSprite, float multiply = 1)
         {
             //Get tilesize ratio for specific graphiccard. We got PlayObjectReferance from somewhere not Board so take this data in here
             float allSize = Board.instance.GetWorldTileSize() * multiply;
@@ -565,7 +564,7 @@ namespace MatchThreeTwo
         /// </summary>
         /// <param name="playobject">Related playobject</param>
         /// <returns>Returns playobject position if its necessary</returns>
-        public Vector3 OnPlayobjectDestroyed(PlayObjectBaseLogic playobject, bool onlyPosition)
+        public Vector3 OnPlayobjectDestroyed(PlayObjectBaseLogic playobject, bool onlyPosition = false)
         {
             Vector3 vector = Vector3.zero;
 

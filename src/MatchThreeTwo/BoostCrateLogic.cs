@@ -45,7 +45,7 @@ namespace MatchThreeTwo
         {
             if (!disableEvents)
             {
-                var newBoost = Board.instance.CommonCreateNewPlayObject(CurrentTile, boostType, boostColor,randColor:false);
+                var newBoost = Board.instance.CommonCreateNewPlayObject(CurrentTile, boostType, boostColor);
                 newBoost.OnShowCreationEffect(new CounterByReferance());
                 newBoost.LastLogicCountHit[CurrentTile] = GameHandler.LogicCount;
             }

@@ -79,7 +79,7 @@ namespace MatchThreeTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            bossCharacterAUI = Instantiate(PrefabsReferance.instance.BossCharacterA).GetComponent<BossCharacterAUI>();
+            bossCharacterAUI = GameObject.Instantiate(PrefabsReferance.instance.BossCharacterA).GetComponent<BossCharacterAUI>();
             return bossCharacterAUI;
         }
 

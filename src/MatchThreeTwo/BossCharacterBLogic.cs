@@ -76,7 +76,7 @@ namespace MatchThreeTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            bossCharacterAUI = Instantiate(PrefabsReferance.instance.BossCharacterB).GetComponent<BossCharacterBUI>();
+            bossCharacterAUI = GameObject.Instantiate(PrefabsReferance.instance.BossCharacterB).GetComponent<BossCharacterBUI>();
             return bossCharacterAUI;
         }
 

@@ -32,7 +32,7 @@ namespace MatchThreeTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            uiObject = Instantiate(PrefabsReferance.instance.ColorRings).GetComponent<BossRingsUI>();
+            uiObject = GameObject.Instantiate(PrefabsReferance.instance.ColorRings).GetComponent<BossRingsUI>();
             return uiObject;
         }
 

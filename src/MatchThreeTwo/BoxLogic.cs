@@ -17,7 +17,7 @@ namespace MatchThreeTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            return Instantiate(PrefabsReferance.instance.Box).GetComponent<PlayObjectBaseUI>();
+            return GameObject.Instantiate(PrefabsReferance.instance.Box).GetComponent<PlayObjectBaseUI>();
         }
     }
 }

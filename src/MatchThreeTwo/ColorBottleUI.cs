@@ -28,7 +28,7 @@ namespace MatchThreeTwo
             base.OnHitEvent(data, counter);
         }
 
-        public void ChangeColor(PlayObjectColor subType, CounterByReferance counter)
+        public void ChangeColor(PlayObjectBaseLogic.PlayObjectColor subType, CounterByReferance counter)
         {
             GameObject Plus = ReferanceHandler.Get(ReferanceHandler.instance.EndGameBoostCreationEffect);
             Plus.transform.position = transform.position;

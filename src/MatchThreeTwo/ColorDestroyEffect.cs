@@ -543,7 +543,7 @@ namespace MatchThreeTwo
 
    
 
-        public void Show(Vector3 target, bool destroy, Action onFinish=null)
+        public void Show(Vector3 target, bool destroy = false, Action onFinish=null)
         {
             transform.localEulerAngles = Vector3.zero;
             gameObject.SetActive(true);

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using TileData = BlockBlastTwo.TileData;
 
 namespace MatchThreeTwo
 {
@@ -523,7 +524,7 @@ namespace MatchThreeTwo
                 return;
             }
 
-            if (CanClick == true && BoostsHandler.instance.BoostActive != BoostActiveType.None)
+            if (CanClick == true && BoostsHandler.instance.BoostActive != BoostsHandler.BoostsTypes.Non)
             {
                 CanClick = false;// dosnt let other clicks happen durin boost boost
                 BoostsHandler.instance.UseBoost(tile);
@@ -656,7 +657,7 @@ namespace MatchThreeTwo
             if (MenuPanel.CurrentlyIn != null)
                 return;
             MatchThree2Bot.Log("OnTouchMoveTile a called + CanClick " + CanClick);
-            if (CanClick && BoostsHandler.instance.BoostActive == BoostActiveType.None)
+            if (CanClick && BoostsHandler.instance.BoostActive == BoostsHandler.BoostsTypes.Non)
             {
                 if (tile == null || tile.GetTouchableObject(true) == null)
                 {
@@ -683,7 +684,7 @@ namespace MatchThreeTwo
                 return;
 
 
-            if (CanClick == true && BoostsHandler.instance.BoostActive != BoostActiveType.None)
+            if (CanClick == true && BoostsHandler.instance.BoostActive != BoostsHandler.BoostsTypes.Non)
             {
                 CanClick = false;// dosnt let other clicks happen durin boost boost
                 BoostsHandler.instance.UseBoost(tile);
@@ -3660,7 +3661,7 @@ namespace MatchThreeTwo
         /// threshold: with target 1000 the thresholds are 300, 700 and 1200, and going from 650 to
         /// 750 animates the second star.
         /// </summary>
-        public void OnScoreMade(Vector3 worldPosition, int scoreAmount, bool ignoreEffect)
+        public void OnScoreMade(Vector3 worldPosition, int scoreAmount, bool ignoreEffect = false)
         {
             if (BeforeBoostsCall == true)
             {
@@ -4031,12 +4032,12 @@ namespace MatchThreeTwo
 
 
 
-                        // A match that creates something is a possible boost, and ChangeBoth or
-                        // higher makes its colour the preferred one. The first such match ends the
-                        // search for this pair.
-                        if (matches[k].matchType > MatchResult.EActionType.NonAction)
+                        // A match that creates something (above Three) is a possible boost, and
+                        // FiveNotLine or higher makes its colour the preferred one. The first such
+                        // match ends the search for this pair.
+                        if (matches[k].matchType > MatchResult.EMatchType.Three)
                         {
-                            if (matches[k].matchType >= MatchResult.EActionType.ChangeBoth)
+                            if (matches[k].matchType >= MatchResult.EMatchType.FiveNotLine)
                             {
                                 preferredBoostColor = i;
                             }

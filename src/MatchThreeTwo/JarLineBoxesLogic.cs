@@ -32,7 +32,7 @@ namespace MatchThreeTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            uiObject = Instantiate(PrefabsReferance.instance.JarLineBoxes).GetComponent<JarLineBoxesUI>();
+            uiObject = GameObject.Instantiate(PrefabsReferance.instance.JarLineBoxes).GetComponent<JarLineBoxesUI>();
             return uiObject;
         }
 

@@ -76,7 +76,7 @@ namespace MatchThreeTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            uiObject = Instantiate(PrefabsReferance.instance.Jelly).GetComponent<JellyUI>();
+            uiObject = GameObject.Instantiate(PrefabsReferance.instance.Jelly).GetComponent<JellyUI>();
             return uiObject;
         }
 

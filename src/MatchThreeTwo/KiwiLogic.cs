@@ -71,7 +71,7 @@ public class KiwiLogic : PlayObjectBaseLogic
 
     public override PlayObjectBaseUI CreatePlayObjectUI()
     {
-        uiObject = Instantiate(PrefabsReferance.instance.Kiwi).GetComponent<KiwiUI>();
+        uiObject = GameObject.Instantiate(PrefabsReferance.instance.Kiwi).GetComponent<KiwiUI>();
         return uiObject;
     }
 

@@ -29,7 +29,7 @@ public class LegoColorLogic : PlayObjectBaseLogic
 
     public override PlayObjectBaseUI CreatePlayObjectUI()
     {
-        return Instantiate(PrefabsReferance.instance.LegoColor).GetComponent<PlayObjectBaseUI>();
+        return GameObject.Instantiate(PrefabsReferance.instance.LegoColor).GetComponent<PlayObjectBaseUI>();
     }
 
 }

@@ -22,7 +22,7 @@ public class LegoWhiteLogic : PlayObjectBaseLogic
 
     public override PlayObjectBaseUI CreatePlayObjectUI()
     {
-        return Instantiate(PrefabsReferance.instance.LegoWhite).GetComponent<PlayObjectBaseUI>();
+        return GameObject.Instantiate(PrefabsReferance.instance.LegoWhite).GetComponent<PlayObjectBaseUI>();
     }
 
 }

@@ -32,7 +32,7 @@ namespace MatchThreeTwo
 
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            uiObject = Instantiate(PrefabsReferance.instance.LightWall).GetComponent<LightWallUI>();
+            uiObject = GameObject.Instantiate(PrefabsReferance.instance.LightWall).GetComponent<LightWallUI>();
             return uiObject;
         }
 

@@ -40,7 +40,7 @@ public class LightbulbLogic : PlayObjectBaseLogic
 
     public override PlayObjectBaseUI CreatePlayObjectUI()
     {
-        uiObject = Instantiate(PrefabsReferance.instance.Lightbulb).GetComponent<LightbulbUI>();
+        uiObject = GameObject.Instantiate(PrefabsReferance.instance.Lightbulb).GetComponent<LightbulbUI>();
         return uiObject;
     }
     public override void OnHit(HitTreeData hitter, CounterByReferance counter, bool ignoreCreation)

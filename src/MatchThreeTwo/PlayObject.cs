@@ -66,7 +66,10 @@ namespace MatchThreeTwo
             FallBlock,
             StayBlock,
             Spreading,
-            MissionKey
+            MissionKey,
+            MissleSticky,
+            MissleHorizontal,
+            NONE = Non
         }
 
         public enum PlayObjectColor

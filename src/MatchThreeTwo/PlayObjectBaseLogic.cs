@@ -45,7 +45,8 @@ namespace MatchThreeTwo
 
         public enum CanBeHitTypes
         {
-            ALL, SAME_COLOR, BOOST, NON
+            ALL, SAME_COLOR, BOOST, NON, COLOR, EXPLODE_BY_NEIGHBOR, EXPLODE_BEFORE, ANY, NOT_WITH_BOMB, BY_CHAIN_HITTER,
+            NONE = NON, NON_SHAPES_MATCH = BOOST
         }
         public enum PlayObjectType
         {
@@ -386,7 +387,7 @@ namespace MatchThreeTwo
             }
         }
 
-        public virtual void DestroySelfDisableEffect(bool force, bool disableEvents)
+        public virtual void DestroySelfDisableEffect(bool force, bool disableEvents = false)
         {
            
             if (OnDestroySelfDisableEffectEvent != null)

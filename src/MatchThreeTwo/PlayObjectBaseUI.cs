@@ -183,7 +183,7 @@ namespace MatchThreeTwo
             counter.counter--;
             OnFinish.Invoke();
         }
-        public virtual void Destruct(bool disableEvents)
+        public virtual void Destruct(bool disableEvents = false)
         {
             if (!disableEvents)
             {

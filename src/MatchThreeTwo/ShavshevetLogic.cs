@@ -68,7 +68,7 @@ namespace MatchThreeTwo
             gameObject.SetActive(true);
         }
 
-        public IEnumerator ShowHitEffect(PlayObjectColor color, bool destroy, CounterByReferance counter, Action onFinish)
+        public IEnumerator ShowHitEffect(PlayObjectBaseLogic.PlayObjectColor color, bool destroy, CounterByReferance counter, Action onFinish)
         {
 
             if (destroy)
@@ -107,7 +107,7 @@ namespace MatchThreeTwo
             if (objectLogic.objectLives == 0 && !objectLogic.disableBreakEffect)
             {
 
-                StartCoroutine(ShowHitEffect(PlayObjectColor.A, true, counter, () => base.OnHitEvent(data, counter)));
+                StartCoroutine(ShowHitEffect(PlayObjectBaseLogic.PlayObjectColor.A, true, counter, () => base.OnHitEvent(data, counter)));
                 
             }
             base.OnHitEvent(data, counter);

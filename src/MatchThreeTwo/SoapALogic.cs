@@ -1,4 +1,3 @@
-using Firebase.Analytics;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -119,7 +119,7 @@ namespace MatchThreeTwo
         }
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            spreadingUI = Instantiate(PrefabsReferance.instance.Spreading).GetComponent<SpreadingUI>();
+            spreadingUI = GameObject.Instantiate(PrefabsReferance.instance.Spreading).GetComponent<SpreadingUI>();
             return spreadingUI;
         }
     }

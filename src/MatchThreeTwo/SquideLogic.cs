@@ -87,7 +87,7 @@ namespace MatchThreeTwo
         }
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            uiObject = Instantiate(PrefabsReferance.instance.Squide).GetComponent<SquideUI>();
+            uiObject = GameObject.Instantiate(PrefabsReferance.instance.Squide).GetComponent<SquideUI>();
             return uiObject;
         }
 

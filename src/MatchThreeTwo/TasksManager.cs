@@ -14,7 +14,7 @@ namespace MatchThreeTwo
         {
             instance = this;
         }
-        public static Task CreateTask( bool forceMainThread, CounterByReferance counter)
+        public static Task CreateTask( bool forceMainThread, CounterByReferance counter = null)
         {
             Task t = new Task(  counter);
             if (forceMainThread)

@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using TileData = BlockBlastTwo.TileData;
 
 namespace MatchThreeTwo
 {
@@ -203,13 +204,13 @@ namespace MatchThreeTwo
             int BlockX = (int)(transform.localPosition.x / 80f) + 4;
             int BlockY = (int)(transform.localPosition.y / 80f) + 4;
             bool isTileEven = (BlockX % 2 == 0 && BlockY % 2 == 0) || (BlockX % 2 == 1 && BlockY % 2 == 1);
-            Color tileColor = isTileEven ? BlockBlast.ReferanceHandler.instance.TileColors[0] : BlockBlast.ReferanceHandler.instance.TileColors[1];
+            Color tileColor = isTileEven ? ReferanceHandler.instance.TileColors[0] : ReferanceHandler.instance.TileColors[1];
 
             TileImage.color = tileColor;
             // GetComponentsInChildren includes the tile's own renderer first, so index 1 is the
             // first child renderer, and at least one child renderer must exist. Only that one gets
             // the border colour, while SetGraphicsWC colours every entry in borders.
-            TileImage.GetComponentsInChildren<SpriteRenderer>()[1].color = BlockBlast.ReferanceHandler.instance.BoarderColor;
+            TileImage.GetComponentsInChildren<SpriteRenderer>()[1].color = ReferanceHandler.instance.BoarderColor;
         }
         public void SetGraphicsWC()
         {
@@ -725,7 +726,7 @@ namespace MatchThreeTwo
         /// Uses the same touch-block and wall rules as GetObjectForHint, but returns the first
         /// object that reports GetCanBeTouched.
         /// </summary>
-        public PlayObjectBaseLogic GetTouchableObject(bool userClicked)
+        public PlayObjectBaseLogic GetTouchableObject(bool userClicked = false)
         {
             for (int i = 0; i < ObjectsInTile.Count; i++)
             {
@@ -1277,8 +1278,8 @@ namespace MatchThreeTwo
             {
                 return null;
             }
-            if (mainObj.MainType != PlayObject.PlayObjectType.NORMAL_CUBE &&
-                mainObj.MainType != PlayObject.PlayObjectType.CUBE_CHANGE_COLOR)
+            if (mainObj.MainType != PlayObjectBaseLogic.PlayObjectType.NORMAL_CUBE &&
+                mainObj.MainType != PlayObjectBaseLogic.PlayObjectType.CUBE_CHANGE_COLOR)
                 return null;
             for (int i = 0; i < Neighbors.Count; i++)
             {

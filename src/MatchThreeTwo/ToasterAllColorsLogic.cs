@@ -41,7 +41,7 @@ namespace MatchThreeTwo
         }
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            uiObject = Instantiate(PrefabsReferance.instance.ToasterAllColors).GetComponent<ToasterAllColorsUI>();
+            uiObject = GameObject.Instantiate(PrefabsReferance.instance.ToasterAllColors).GetComponent<ToasterAllColorsUI>();
             return uiObject;
 
         }

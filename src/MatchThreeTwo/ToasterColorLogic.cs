@@ -49,7 +49,7 @@ namespace MatchThreeTwo
         }
         public override PlayObjectBaseUI CreatePlayObjectUI()
         {
-            uiObject = Instantiate(PrefabsReferance.instance.ToasterColor).GetComponent<ToasterColorUI>();
+            uiObject = GameObject.Instantiate(PrefabsReferance.instance.ToasterColor).GetComponent<ToasterColorUI>();
 
             return uiObject;
         }

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Purchasing.MiniJSON;
 using BlockBlast;
-using GameMaster;
 
 namespace BlockBlast.Builder
 {

@@ -1,3 +1,4 @@
+using BlockBlastTwo;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

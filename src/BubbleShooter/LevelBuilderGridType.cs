@@ -1,0 +1,11 @@
+namespace BubbleShooter
+{
+    public enum LevelBuilderGridType : byte
+    {
+        Empty = 0,
+        DoubleBall = 240,
+        TNTBall,
+        PortalRed,
+        PortalPink
+    }
+}
