@@ -32,7 +32,7 @@ public class IAPMobile : MonoBehaviour
     }
 
 
-    private void Start()
+    private void Awake()
     {
 
         instance = this;

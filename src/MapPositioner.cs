@@ -63,10 +63,7 @@ public class MapPositioner : MonoBehaviour
 		bool changed;
 		OnMapMoved(out changed);
 
-		if (MaxLevel >= MaxLevelAvialable())
-		{
-			MapDrag.instance.PositionComingSoon();
-		}
+		MapDrag.instance.PositionComingSoon();
 
 		bool levelWon = ArrivedFromLevelWon && MaxLevel < MaxLevelAvialable();
 		ArrivedFromLevelWon = false;
@@ -148,6 +145,7 @@ public class MapPositioner : MonoBehaviour
 			if (i < positions.Count)
 			{
 				buttons[i].transform.localPosition = positions[i];
+				buttons[i].name = "Level " + (level + i);
 				buttons[i].SetLevel(level + i);
 			}
 			else

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -6,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Runs the start in this process, as `dotnet run --project host -- game` with the commands typed in.</summary>
+	/// <summary>Runs the start as its own program, as `dotnet run --project host -- game` with the commands typed in.</summary>
 	public static class HostRun
 	{
 		public static string NewSave()
@@ -18,23 +19,27 @@ namespace Tests
 
 		public static string Run(string game, string save, params string[] commands)
 		{
-			TextReader oldIn = Console.In;
-			TextWriter oldOut = Console.Out;
-			StringWriter output = new StringWriter();
-			try
+			ProcessStartInfo psi = new ProcessStartInfo("dotnet")
 			{
-				StandIn.Engine.QuitRequested = false;
-				Console.SetIn(new StringReader(string.Join("\n", commands) + "\n"));
-				Console.SetOut(output);
-				int code = Host.Program.Main(new[] { game, "--save", save });
-				Assert.Equal(0, code);
-			}
-			finally
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				UseShellExecute = false,
+			};
+			psi.ArgumentList.Add(typeof(Host.Program).Assembly.Location);
+			psi.ArgumentList.Add(game);
+			psi.ArgumentList.Add("--save");
+			psi.ArgumentList.Add(save);
+			using (Process p = Process.Start(psi))
 			{
-				Console.SetIn(oldIn);
-				Console.SetOut(oldOut);
+				var err = p.StandardError.ReadToEndAsync();
+				var output = p.StandardOutput.ReadToEndAsync();
+				foreach (string c in commands) p.StandardInput.WriteLine(c);
+				p.StandardInput.Close();
+				Assert.True(p.WaitForExit(300000), "the start did not end");
+				Assert.True(p.ExitCode == 0, "exit " + p.ExitCode + ": " + err.Result);
+				return output.Result;
 			}
-			return output.ToString();
 		}
 	}
 }

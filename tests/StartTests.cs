@@ -7,12 +7,11 @@ namespace Tests
 		[Fact]
 		public void StartAnswersWaitPrefsAndQuit()
 		{
-			string save = HostRun.NewSave();
-			string log = HostRun.Run("BlockBlast2", save, "wait 1", "prefs", "quit");
+			string log = HostRun.Run("BlockBlast2", HostRun.NewSave(), "wait 1", "prefs", "quit", "show");
 			Assert.Contains("> wait 1", log);
 			Assert.Contains("> prefs", log);
 			Assert.Contains("> quit", log);
-			Assert.Equal("Map", StandIn.Engine.ActiveScene);
+			Assert.DoesNotContain("> show", log);
 		}
 	}
 }

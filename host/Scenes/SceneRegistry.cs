@@ -9,6 +9,7 @@ namespace Host.Scenes
 		public static void Register()
 		{
 			Engine.SceneBuilders["Map"] = MapScene.Build;
+			CanvasUIPrefab.Register();
 		}
 
 		/// <summary>An orthographic main camera, as every scene has.</summary>

@@ -189,16 +189,17 @@ namespace UnityEngine
 		T[] Collect<T>(bool children, bool parents, bool includeInactive)
 		{
 			List<T> l = new List<T>();
-			Collect(this, children, parents, includeInactive, l);
+			Collect(this, children, parents, includeInactive, true, l);
 			return l.ToArray();
 		}
-		static void Collect<T>(GameObject go, bool children, bool parents, bool includeInactive, List<T> l)
+		// the object called on is always searched; below or above it only active ones unless includeInactive
+		static void Collect<T>(GameObject go, bool children, bool parents, bool includeInactive, bool self, List<T> l)
 		{
-			if (includeInactive || go.activeInHierarchy || (!children && !parents))
+			if (includeInactive || self || go.activeInHierarchy)
 				foreach (Component c in go.components) if (!c.destroyed && c is T t) l.Add(t);
 			if (children)
-				foreach (Transform ch in go.tr.children.ToArray()) Collect(ch.gameObject, true, false, includeInactive, l);
-			if (parents && go.tr.parent != null) Collect(go.tr.parent.gameObject, false, true, includeInactive, l);
+				foreach (Transform ch in go.tr.children.ToArray()) Collect(ch.gameObject, true, false, includeInactive, false, l);
+			if (parents && go.tr.parent != null) Collect(go.tr.parent.gameObject, false, true, includeInactive, false, l);
 		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null); }
