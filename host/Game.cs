@@ -19,6 +19,7 @@ namespace Host
 			Engine.ServerUrl = o.ServerUrl;
 			Engine.Seed = o.Seed;
 			Scenes.SceneRegistry.Register();
+			Engine.SceneOpened += name => Console.Out.WriteLine("[scene] " + name);
 			Engine.OpenScene("Map");
 			Engine.Step();
 		}

@@ -30,6 +30,7 @@ namespace StandIn
 		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		public static int ErrorCount;
 		public static event Action<LogType, string> Logged;
+		public static event Action<string> SceneOpened;
 
 		internal static bool BuildingAsset;
 		static int loading;
@@ -127,6 +128,7 @@ namespace StandIn
 			BeginLoad();
 			try { builder(); }
 			finally { EndLoad(); }
+			SceneOpened?.Invoke(name);
 			return true;
 		}
 		/// <summary>Objects made between BeginLoad and EndLoad are woken together at EndLoad, as a loaded scene is.</summary>
