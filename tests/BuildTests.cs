@@ -11,7 +11,7 @@ namespace Tests
 		[Fact]
 		public void GameAssemblyHoldsEveryBuiltSourceFolder()
 		{
-			string src = Path.Combine(Host.Options.RepoRoot(), "src");
+			string src = Path.Combine(HostRun.RepoRoot, "src");
 			string[] removed = Regex.Matches(File.ReadAllText(Path.Combine(src, "Game.csproj")), "Compile Remove=\"([^\"]+)\"")
 				.Select(m => m.Groups[1].Value.Replace("/**", "/")).ToArray();
 			var types = typeof(OverRideEvents).Assembly.GetTypes().Select(t => t.Name).ToHashSet();

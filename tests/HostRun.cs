@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -10,6 +11,10 @@ namespace Tests
 	/// <summary>Runs the start as its own program, as `dotnet run --project host -- game` with the commands typed in.</summary>
 	public static class HostRun
 	{
+		/// <summary>The repository's folder, found from this source file's place.</summary>
+		public static readonly string RepoRoot = Path.GetDirectoryName(Path.GetDirectoryName(SourceFile()));
+		static string SourceFile([CallerFilePath] string path = "") { return path; }
+
 		public static string NewSave()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "hosttest_" + Guid.NewGuid().ToString("N"));
@@ -25,6 +30,7 @@ namespace Tests
 				RedirectStandardOutput = true,
 				RedirectStandardError = true,
 				UseShellExecute = false,
+				WorkingDirectory = RepoRoot,
 			};
 			psi.ArgumentList.Add(typeof(Host.Program).Assembly.Location);
 			psi.ArgumentList.Add(game);
