@@ -102,7 +102,9 @@ namespace Host
 			if (go == null) throw new ArgumentException("no active object " + path);
 			Button b = go.GetComponent<Button>();
 			if (b == null) throw new ArgumentException(path + " is no button");
-			if (!b.Press()) { Console.Out.WriteLine("! " + path + " is not interactable"); return; }
+			// as the event system does, an exception in a click handler is logged and the frame goes on
+			try { if (!b.Press()) { Console.Out.WriteLine("! " + path + " is not interactable"); return; } }
+			catch (Exception e) { Debug.LogException(e); }
 			Engine.Step();
 		}
 

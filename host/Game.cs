@@ -1,4 +1,5 @@
-// Sets the engine stand-in up for one game (data, save path, seed, server) and opens its map.
+// Sets the engine stand-in up for one game (data, save path, seed, server) and opens its map. Unless a
+// server URL is given, it starts the web servers' stand-in (StandIn.StandInServer) and points the code at it.
 using System;
 using System.IO;
 using StandIn;
@@ -9,6 +10,7 @@ namespace Host
 	public static class Game
 	{
 		public static Options Current;
+		public static StandInServer Server;
 
 		public static void Start(Options o)
 		{
@@ -16,7 +18,12 @@ namespace Host
 			Engine.DataPath = o.DataPath;
 			Engine.PersistentDataPath = o.SavePath;
 			Directory.CreateDirectory(o.SavePath);
-			Engine.ServerUrl = o.ServerUrl;
+			if (o.ServerUrl == null)
+			{
+				Server = new StandInServer(o.ServerData, o.ServerPort);
+				Console.Out.WriteLine("[server] " + Server.Url + " " + Server.DataPath);
+			}
+			Engine.ServerUrl = o.ServerUrl ?? Server.Url;
 			Engine.Seed = o.Seed;
 			Scenes.SceneRegistry.Register();
 			Engine.SceneOpened += name => Console.Out.WriteLine("[scene] " + name);

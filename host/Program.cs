@@ -27,12 +27,14 @@ namespace Host
 
 	public class Options
 	{
-		public const string Usage = "usage: Host <BlockBlast2|MatchThree2|BubbleShooter> [--data DIR] [--save DIR] [--seed N] [--server URL]";
+		public const string Usage = "usage: Host <BlockBlast2|MatchThree2|BubbleShooter> [--data DIR] [--save DIR] [--seed N] [--server URL] [--server-data DIR] [--server-port N]";
 		public string Game;
 		public string DataPath;
 		public string SavePath;
 		public int Seed = 1;
 		public string ServerUrl;
+		public string ServerData;
+		public int ServerPort;
 
 		public static Options Parse(string[] args)
 		{
@@ -47,6 +49,8 @@ namespace Host
 					case "--save": o.SavePath = Next(); break;
 					case "--seed": o.Seed = int.Parse(Next(), CultureInfo.InvariantCulture); break;
 					case "--server": o.ServerUrl = Next(); break;
+					case "--server-data": o.ServerData = Next(); break;
+					case "--server-port": o.ServerPort = int.Parse(Next(), CultureInfo.InvariantCulture); break;
 					default:
 						if (a.StartsWith("--") || o.Game != null) throw new ArgumentException("unknown argument: " + a);
 						o.Game = a;
@@ -58,6 +62,7 @@ namespace Host
 			o.DataPath = Path.GetFullPath(o.DataPath ?? Path.Combine(root, "Assets", o.Game));
 			if (!Directory.Exists(o.DataPath)) throw new ArgumentException("no data for " + o.Game + " at " + o.DataPath);
 			o.SavePath = Path.GetFullPath(o.SavePath ?? Path.Combine(root, "save", o.Game));
+			o.ServerData = Path.GetFullPath(o.ServerData ?? Path.Combine(o.SavePath, "server"));
 			return o;
 		}
 

@@ -1,13 +1,16 @@
 /*
  * Lives for the whole run (DontDestroyOnLoad) and hosts the coroutines of the meta layer's web
  * calls, so a scene change does not cut them off. Gives the clock values the meta layer counts with
- * (unix seconds, day number), whether the shop is on, and a stable id for this install. The
- * analytics reports themselves are only written to the log.
+ * (unix seconds, day number), whether the shop is on, and a stable id for this install. At its
+ * start it fetches the app's data from the server, the cross-promotion list (a JSON array of CPdata),
+ * and tells CrossPromotion through OnDataStart/OnDataFinish. The analytics reports themselves are
+ * only written to the log.
  */
 using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Networking;
+using SimpleJSON;
 
 public class AnalyticsHandler : MonoBehaviour
 {
@@ -22,6 +25,22 @@ public class AnalyticsHandler : MonoBehaviour
 	{
 		GameObject.DontDestroyOnLoad(this.gameObject);
 		instance = this;
+	}
+
+	void Start()
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("PID", ProjectSelector.BundleId());
+		StartCoroutine(ServerCallNew("https://appdata.example/data/get_data.php", form, OnDataReceived, null));
+	}
+
+	void OnDataReceived(string text)
+	{
+		if (OnDataStart != null) OnDataStart();
+		JSONArray list = JSON.Parse(text) as JSONArray;
+		for (int i = 0; list != null && i < list.Count; i++)
+			CrossPromotion.instance.CPdatas.Add(new CPdata { package = list[i]["package"], installpriority = int.Parse(list[i]["installpriority"]), cppriority = int.Parse(list[i]["cppriority"]) });
+		if (OnDataFinish != null) OnDataFinish();
 	}
 
 	public static int GetTimeStamp()

@@ -206,6 +206,7 @@ public class Audio : MonoBehaviour
                         if (OverRideEvents.instance.GetMapSceneName() == "TreeEventMap" 
                             || OverRideEvents.instance.GetMapSceneName() == "HillEventMap")
                         {
+                            Common.GAME_MODE = Common.EGAME_MODE.NORMAL;
                             LevelsMapData.BeforeSceneChange();
                             UnityEngine.SceneManagement.SceneManager.LoadScene("Map");
                         }

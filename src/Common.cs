@@ -92,6 +92,11 @@ public class Common : MonoBehaviour {
     {
         IAPPanel.instance.OnClickSpecialOfferShow(specialOffer);
     }
+    public void OnClickHillEventButton()
+    {
+        GAME_MODE = EGAME_MODE.HILL_EVENT;
+        UnityEngine.SceneManagement.SceneManager.LoadScene(GetMapSceneName());
+    }
 
     void Awake () {
         instance = this;

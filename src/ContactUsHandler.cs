@@ -232,9 +232,11 @@ public class ContactUsHandler : MonoBehaviour {
 	void Update () {
 
 		if (rewardShowAction != null) {
+			Action show = rewardShowAction;
+			rewardShowAction = null;
 			GameActionManager.Add(() => {
 
-				rewardShowAction();
+				show();
 				return true;
 			});
 		}

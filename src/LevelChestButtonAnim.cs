@@ -28,11 +28,11 @@ public class LevelChestButtonAnim : MonoBehaviour
     {
         if (isAnimating || GameActionManager.actions.Count > 0) return;
 
-        isAnimating = true;
         item.OnFinish = OnGivePrizeFinish;
         var p = EventChestLevels.GetCollectPrize();
         if (p == null)
             return;
+        isAnimating = true;
         Audio.instance.playSound("Click", 0.05f);
         ChestCollectPanel.instance.SetPrizeData(p, item);
         bottomText.gameObject.SetActive(false);

@@ -31,6 +31,8 @@ public class ReferanceHandler : MonoBehaviour
     public GameObject FireballExplode;
 
     public Sprite EditorEmpty;
+    public Sprite Box, IceBlock, JellyFrame, Ice, Lock, Cloud;
+    public Sprite[] MissionKey;
 
     public Sprite[] Balls;
 

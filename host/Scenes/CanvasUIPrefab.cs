@@ -104,6 +104,7 @@ namespace Host.Scenes
 			Panel(r, "EventStarLeaguePanel", false, "Star League");
 			ChestCollect(r);
 			PiggyBank(r);
+			MapFeatures.CountEventPanel(r);
 			return go;
 		}
 

@@ -28,7 +28,7 @@ namespace Host.Scenes
 			References();
 			Make.Obj<IAPController>("IAPController");
 			Make.Obj<NotificationHandler>("NotificationHandler");
-			Make.Obj<ContactUsHandler>("ContactUsHandler");
+			Make.FillSprites(Make.Obj<ContactUsHandler>("ContactUsHandler"));
 
 			Transform canvas = Canvas("Canvas");
 			MapDrag drag = Make.Obj<MapDrag>("MapDrag");
@@ -52,8 +52,10 @@ namespace Host.Scenes
 			drag.MoreComingSoon = Make.Text(mapParent, "MoreComingSoon", "More levels coming soon").gameObject;
 			drag.MoreComingSoon.SetActive(false);
 			Avatar(mapParent);
+			MapFeatures.MapDecor(mapParent);
 
 			MapUI(canvas);
+			WebParts.Map(canvas);
 			Make.Obj<UICreator>("UICreator");
 		}
 
@@ -65,7 +67,7 @@ namespace Host.Scenes
 			return c.transform;
 		}
 
-		static void AudioObject()
+		public static void AudioObject()
 		{
 			GameObject go = new GameObject("Audio");
 			Audio audio = go.AddComponent<Audio>();
@@ -163,6 +165,7 @@ namespace Host.Scenes
 			pos.TopRightSideRects = new[] { Rt(menu.gameObject), Rt(daily.gameObject) };
 			pos.BottomLeftSideRects = new[] { Rt(offer.gameObject), Rt(pig.gameObject) };
 			pos.BottomRightSideRects = new[] { Rt(rate.gameObject), Rt(privacy.gameObject) };
+			MapFeatures.MapButtons(ui, pos, common);
 
 			GameObject cpAd = Make.Rect("CrossPromotionAd", canvas);
 			CrossPromotionAd ad = cpAd.AddComponent<CrossPromotionAd>();

@@ -9,6 +9,11 @@ namespace Host.Scenes
 		public static void Register()
 		{
 			Engine.SceneBuilders["Map"] = MapScene.Build;
+			Engine.SceneBuilders["BlockBlast2Game"] = BlockBlast2GameScene.Build;
+			Engine.SceneBuilders["LevelBuilderGoToLevel"] = WebParts.GoToLevelScene;
+			Engine.SceneBuilders["HillEventMap"] = HillEventMapScene.Build;
+			Engine.SceneBuilders["BrickBreaker"] = BrickBreakerScene.Build;
+			BubbleShooterGameScene.Register();
 			CanvasUIPrefab.Register();
 		}
 

@@ -257,7 +257,7 @@ namespace BlockBlastTwo
             ColorDestroyEffect.CacheLightningEffect();
             // The objectives panel opens only for players, and only when the tutorial panel has
             // not already shown.
-            if (!BotActive && !MatchThreeTwo.TutorialInGamePanel.instance.showed)
+            if (!BotActive && !TutorialInGamePanel.instance.showed)
                 UIStartObjectivesPanel.instance.Show(null);
         }
         /// <summary>

@@ -71,6 +71,16 @@ namespace BubbleShooter
 
             trackBall.counter--;
             counter.counter--;
+
+            // the super ball takes no cell: once its hits are dealt out it bursts where its path ends
+            if (ball.MainType == BallBaseLogic.BallObjectType.FIREBALL)
+            {
+                yield return new WaitForSeconds(0.3f);
+                GameObject effect = ReferanceHandler.Get(ReferanceHandler.instance.FireballExplode);
+                effect.transform.position = ballTransform.position;
+                effect.SetActive(true);
+                ball.ForceDestroy(true, true);
+            }
         }
 
         public void AnimateShootinBallCreation()

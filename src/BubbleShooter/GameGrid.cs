@@ -34,6 +34,7 @@ namespace BubbleShooter
             BatLogic.staticEventManaged = false;
             EarthBombLogic.staticEventManaged = false;
             JellyLogic.staticEventManaged = false;
+            IceMachineLogic.staticEventManaged = false;
             
             int sizeX = MaxGameRowsX;
             int sizeY = 150;

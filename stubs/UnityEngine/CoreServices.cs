@@ -152,6 +152,7 @@ namespace UnityEngine
 				Texture2D t = new Texture2D(BigEndian(png, 16), BigEndian(png, 20));
 				o = systemTypeInstance == typeof(Sprite) ? (Object)Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f), 100f) : t;
 			}
+			if (o == null && File.Exists(file + ".anim") && systemTypeInstance.IsAssignableFrom(typeof(AnimationClip))) o = new AnimationClip();
 			if (o == null && Array.IndexOf(art, systemTypeInstance) >= 0) o = Placeholder(systemTypeInstance);
 			if (o != null) { o.name = Path.GetFileName(path); cache[key] = o; }
 			return o;
