@@ -94,12 +94,12 @@ public class OverRideEvents : MonoBehaviour
 
 	public virtual string GetBoostPKey(int index)
 	{
-		return string.Empty;
+		return "bpk" + index;
 	}
 
 	public virtual string GetBoostPName(int index)
 	{
-		return string.Empty;
+		return new string[] { "Missle", "Bomb", "Disco" }[index - 1];
 	}
 
 	public virtual Sprite GetBoostPSprite(int index, Sprite origin)

@@ -29,6 +29,8 @@ namespace Host.Scenes
 			Make.Obj<IAPController>("IAPController");
 			Make.Obj<NotificationHandler>("NotificationHandler");
 			Make.FillSprites(Make.Obj<ContactUsHandler>("ContactUsHandler"));
+			// the panels wake (and so start) before the map, whose start may open the first queued popup
+			Make.Obj<UICreator>("UICreator");
 
 			Transform canvas = Canvas("Canvas");
 			MapDrag drag = Make.Obj<MapDrag>("MapDrag");
@@ -56,7 +58,6 @@ namespace Host.Scenes
 
 			MapUI(canvas);
 			WebParts.Map(canvas);
-			Make.Obj<UICreator>("UICreator");
 		}
 
 		static Transform Canvas(string name)

@@ -111,7 +111,7 @@ namespace BlockBlastTwo
                 }
             };
 
-            if (AnalizedObjectives.Count == 0)
+            if (waitForObjectivesActionsList != null)
             {
                 waitForObjectivesActionsList.Add(action);
             }

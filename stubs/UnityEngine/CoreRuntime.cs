@@ -195,7 +195,6 @@ namespace StandIn
 
 		internal static void ComponentAdded(Component c)
 		{
-			if (c is MonoBehaviour mb && !c.go.isAsset) behaviours.Add(mb);
 			if (loading > 0) { loadedComponents.Add(c); return; }
 			if (c.go.isAsset || suspended > 0) return;
 			if (c.go.activeInHierarchy) WakeComponent(c);
@@ -207,7 +206,8 @@ namespace StandIn
 			if (!b.awoken)
 			{
 				b.awoken = true;
-				if (b is MonoBehaviour mb) Message(mb, "Awake", null);
+				// Start, Update and the other per-frame messages go in the order the scripts woke
+				if (b is MonoBehaviour mb) { behaviours.Add(mb); Message(mb, "Awake", null); }
 			}
 			if (b.isEnabled && !b.onEnableCalled && !b.destroyed && b.go.activeInHierarchy)
 			{
