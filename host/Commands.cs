@@ -44,8 +44,9 @@ namespace Host
 				case "drag": Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
 				case "key":
 					KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
-					Input.Queue(k, true); Engine.Step();
-					Input.Queue(k, false); Engine.Step();
+					// "key K down" / "key K up" hold a key across other commands (Shift while clicking or dragging)
+					if (w.Length < 3 || w[2] == "down") { Input.Queue(k, true); Engine.Step(); }
+					if (w.Length < 3 || w[2] == "up") { Input.Queue(k, false); Engine.Step(); }
 					break;
 				case "scene": SceneManager.LoadScene(w[1]); Engine.Step(); break;
 				case "show": Show(w.Length > 1 ? string.Join(" ", w.Skip(1)) : null); break;
@@ -154,6 +155,8 @@ namespace Host
 			if (tm != null) sb.Append(" text=\"").Append(tm.text).Append('"');
 			InputField inf = t.GetComponent<InputField>();
 			if (inf != null) sb.Append(" input=\"").Append(inf.text).Append('"');
+			Dropdown dd = t.GetComponent<Dropdown>();
+			if (dd != null && dd.options.Count > 0) sb.Append(" dropdown=\"").Append(dd.options[dd.value].text).Append('"');
 			Button b = t.GetComponent<Button>();
 			if (b != null) sb.Append(b.interactable ? " [button]" : " [button, off]");
 			return sb.ToString();

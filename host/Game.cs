@@ -25,6 +25,8 @@ namespace Host
 			}
 			Engine.ServerUrl = o.ServerUrl ?? Server.Url;
 			Engine.Seed = o.Seed;
+			// the editor tools' data folder (SaveAndReadFromFile.GetRootProjectPath; default <save>/project/)
+			if (o.ProjectPath != null) SaveAndReadFromFile.RootProjectPath = o.ProjectPath + "/";
 			Scenes.SceneRegistry.Register();
 			Engine.SceneOpened += name => Console.Out.WriteLine("[scene] " + name);
 			Engine.OpenScene("Map");

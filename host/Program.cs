@@ -27,7 +27,7 @@ namespace Host
 
 	public class Options
 	{
-		public const string Usage = "usage: Host <BlockBlast2|MatchThree2|BubbleShooter> [--data DIR] [--save DIR] [--seed N] [--server URL] [--server-data DIR] [--server-port N]";
+		public const string Usage = "usage: Host <BlockBlast2|MatchThree2|BubbleShooter> [--data DIR] [--save DIR] [--seed N] [--server URL] [--server-data DIR] [--server-port N] [--project DIR]";
 		public string Game;
 		public string DataPath;
 		public string SavePath;
@@ -35,6 +35,7 @@ namespace Host
 		public string ServerUrl;
 		public string ServerData;
 		public int ServerPort;
+		public string ProjectPath;
 
 		public static Options Parse(string[] args)
 		{
@@ -51,6 +52,7 @@ namespace Host
 					case "--server": o.ServerUrl = Next(); break;
 					case "--server-data": o.ServerData = Next(); break;
 					case "--server-port": o.ServerPort = int.Parse(Next(), CultureInfo.InvariantCulture); break;
+					case "--project": o.ProjectPath = Path.GetFullPath(Next()); break;
 					default:
 						if (a.StartsWith("--") || o.Game != null) throw new ArgumentException("unknown argument: " + a);
 						o.Game = a;

@@ -33,6 +33,7 @@ public class DELETE : MonoBehaviour
         for (int i = 6; i <= 1120; i++)
         {
             string tempRead = SaveAndReadFromFile.ReadFile(i, SaveAndReadFromFile.GetRootProjectPath() + "/JsonToyBlastTwo/binded/", "");
+            if (tempRead=="null") continue;
             JSONClass JSONpReader = JSONNode.Parse(tempRead).AsObject;
             int colors = int.Parse(JSONpReader["rules"]["colors"].Value);
             if (colors == 0) {
@@ -53,6 +54,7 @@ public class DELETE : MonoBehaviour
         for (int i = 6; i <= 1120; i++)
         {
             string tempRead = SaveAndReadFromFile.ReadFile(i, SaveAndReadFromFile.GetRootProjectPath() + "/JsonToyBlastTwo/binded/", "");
+            if (tempRead=="null") continue;
             JSONClass JSONpReader = JSONNode.Parse(tempRead).AsObject;
             JSONClass colors3 = JSONpReader["aj3"].AsObject;
             JSONClass colors4 = JSONpReader["aj4"].AsObject;
@@ -112,6 +114,7 @@ public class DELETE : MonoBehaviour
         for (int i = 1; i <= 1120; i++)
         {
             string tempRead = SaveAndReadFromFile.ReadFile(i, SaveAndReadFromFile.GetRootProjectPath() + "/JsonToyBlastTwo/binded/", "");
+            if (tempRead=="null") continue;
             JSONClass JSONpReader = JSONNode.Parse(tempRead).AsObject;
             JSONClass colors3 = JSONpReader["aj3"].AsObject;
             JSONClass colors4 = JSONpReader["aj4"].AsObject;
@@ -165,6 +168,7 @@ public class DELETE : MonoBehaviour
         for (int i = 1; i <= 1120; i++)
         {
             string tempRead = SaveAndReadFromFile.ReadFile(i, SaveAndReadFromFile.GetRootProjectPath() + "/JsonToyBlastTwo/binded/", "");
+            if (tempRead=="null") continue;
             JSONClass JSONpReader = JSONNode.Parse(tempRead).AsObject;
             JSONClass colors3 = JSONpReader["aj3"].AsObject;
             JSONClass colors4 = JSONpReader["aj4"].AsObject;

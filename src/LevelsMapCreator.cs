@@ -19,7 +19,7 @@ public class LevelsMapCreator : MonoBehaviour
 
     JSONNode current;
 
-    Queue<Action> ActionsQueue;
+    Queue<Action> ActionsQueue = new Queue<Action>();
 
     static Dictionary<string, System.Object> cachedResources;
     public static System.Object GetResource(string path)
@@ -39,9 +39,16 @@ public class LevelsMapCreator : MonoBehaviour
   
     void OnEnable()
     {
+        instance = this;
     }
     static void EditorUpdate()
     {
+        if (instance != null && instance.ActionsQueue.Count > 0)
+            instance.ActionsQueue.Dequeue()();
+    }
+    void Update()
+    {
+        EditorUpdate();
     }
 
     public void Save()

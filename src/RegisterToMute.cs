@@ -5,7 +5,7 @@ public class RegisterToMute : MonoBehaviour
 {
     public bool isMusic;
 
-    private void Awake()
+    private void Start()
     {
         Audio.instance.RegisterToMute(GetComponent<Button>(), isMusic);
     }

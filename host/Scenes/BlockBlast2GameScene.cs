@@ -4,7 +4,6 @@
 // map: the screen is 5.63 wide and 10 high, the board 5.4 wide (tiles 0.6 apart) between the bars, on
 // its own world-space canvas (the elements scale their flying copies by it).
 using BlockBlastTwo;
-using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,13 +20,10 @@ namespace Host.Scenes
 			Camera cam = SceneRegistry.MainCamera();
 			cam.gameObject.AddComponent<ShockWaveCamera>().mat = new Material(Shader.Find("ShockWave"));
 
-			// The shared panels first: in the game their scripts run before the level's (script
-			// execution order), so they are woken here, before the rest of the scene is made. Their
-			// ManageStart (MangeStartChildren.Start) then runs before GameHandler.Start, which reads
+			// The shared panels first: scripts start in the order they woke, so their ManageStart
+			// (MangeStartChildren.Start) runs before GameHandler.Start, which reads
 			// UIStartObjectivesPanel.instance; BoostsHandler.OnEnable reads NoMovesPanel.instnace.
 			Make.Obj<UICreator>("UICreator");
-			Engine.EndLoad();
-			Engine.BeginLoad();
 
 			// Awake order is creation order: the references, sorting layers and board come before
 			// BreakEffect, whose Awake cuts its shards (with the blocks' picture, at the tile size).

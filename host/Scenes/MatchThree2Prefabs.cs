@@ -16,9 +16,8 @@ namespace Host.Scenes
 		// PrefabsReferance fields whose Logic or UI class is not named <field>Logic / <field>UI.
 		static readonly Dictionary<string, string> ElementOf = new Dictionary<string, string>
 		{
-			{ "NormalCube", "PlayObjectBase" }, { "Balloon", "Ballons" }, { "BalloonMachine", "BallonsMachine" }, { "Bowling", "BossBowling" },
+			{ "Balloon", "Ballons" }, { "BalloonMachine", "BallonsMachine" }, { "Bowling", "BossBowling" },
 			{ "Cans", "BossCans" }, { "ColorRings", "BossRings" }, { "BubbleMachine", "BubblesMachine" }, { "PengiunIce", "PenguineIce" },
-			{ "Rocketship", "PowerUps" },
 		};
 		static readonly Dictionary<string, Type> UiOf = new Dictionary<string, Type>
 		{
@@ -30,8 +29,19 @@ namespace Host.Scenes
 		// Child objects that start hidden (the UI classes show them).
 		static readonly HashSet<string> Hidden = new HashSet<string>
 		{
-			"BackGlow", "MainSpriteAddative", "EffectA", "EffectB", "objectiveBarSprite", "cloneForObjectiveCurveMovement",
+			"BackGlow", "MainSpriteAddative", "EffectA", "EffectB",
 		};
+
+		// Children some UI classes look up by name ("parent/child" hangs one under a field's child).
+		static readonly string[] Bottles = { "bottle1", "bottle2", "bottle3", "bottle4", "bottle5", "bottle6", "bottle7", "bottle8", "bottle9", "bottle10", "bottle11", "bottle12", "bottle13", "bottle14" };
+		static readonly Dictionary<string, string[]> Named = new Dictionary<string, string[]>
+		{
+			{ "Cans", Bottles }, { "BossBottlesColor", Bottles }, { "Bowling", Bottles },
+			{ "JarLineBoxes", Parts("jar", "HorizontalLeft", "HorizontalRight", "HorizontalMiddle", "VerticalUp", "VerticalDown", "VerticalMiddle", "One") },
+			{ "LightWall", Parts("light", "UpLeft", "Up", "UpRight", "Right", "DownRight", "Down", "DownLeft", "Left", "Middle",
+				"HorizontalLeft", "HorizontalRight", "HorizontalMiddle", "VerticalUp", "VerticalDown", "VerticalMiddle", "One") },
+		};
+		static string[] Parts(string child, params string[] parts) { return Array.ConvertAll(parts, p => p + "/" + child); }
 
 		static Dictionary<string, GameObject> elements;
 		static Dictionary<string, GameObject> effects;
@@ -65,23 +75,36 @@ namespace Host.Scenes
 		}
 
 		/// <summary>An element prefab: the UI class on the root, and for each of its fields a child or
-		/// art of the field's type, named after the field. The first sprite child is the element's picture.</summary>
+		/// art of the field's type, named after the field. Its picture (MainSprite, else its first sprite,
+		/// else a child "Sprite") is also what the objective bar shows and what flies there.</summary>
 		static GameObject Element(string name, Type ui)
 		{
 			GameObject go = Make.Obj(name);
 			go.AddComponent<Animator>();
-			Component c = go.AddComponent(ui);
+			PlayObjectBaseUI c = (PlayObjectBaseUI)go.AddComponent(ui);
 			var fields = new List<FieldInfo>();
-			for (Type t = ui; t != typeof(MonoBehaviour); t = t.BaseType)
+			for (Type t = ui; t != typeof(PlayObjectBaseUI); t = t.BaseType)
 				fields.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
-			if (!fields.Exists(f => f.FieldType == typeof(SpriteRenderer) && f.DeclaringType == ui))
-				Make.Sprite(go.transform, "Sprite").sprite = Make.Art(name);
+			SpriteRenderer picture = null;
+			if (!fields.Exists(f => f.FieldType == typeof(SpriteRenderer)))
+				(picture = Make.Sprite(go.transform, "Sprite")).sprite = Make.Art(name);
 			foreach (FieldInfo f in fields)
 			{
 				if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
 				object v = Value(go.transform, name, f);
 				if (v != null) f.SetValue(c, v);
+				if (v is SpriteRenderer r && (picture == null || f.Name == "MainSprite")) picture = r;
 			}
+			string[] named;
+			if (Named.TryGetValue(name, out named))
+				foreach (string n in named)
+				{
+					int slash = n.IndexOf('/');
+					Transform parent = slash < 0 ? go.transform : go.transform.Find(n.Substring(0, slash));
+					Child(parent, n.Substring(slash + 1), name);
+				}
+			c.objectiveBarSprite = picture;
+			c.cloneForObjectiveCurveMovement = picture.gameObject;
 			return go;
 		}
 
@@ -162,10 +185,15 @@ namespace Host.Scenes
 					break;
 				case "CurveSprite":
 				case "ColorSwitchProjectile":
-				case "EndGameBoostTrailEffect":
-				case "BossProjectileTrail":
 					go.AddComponent<SpriteRenderer>().sprite = Make.Art(name);
 					go.AddComponent<MatchThreeTwo.CurveLerp>().duration = 0.3f;
+					break;
+				case "EndGameBoostTrailEffect":
+				case "BossProjectileTrail":
+					go.AddComponent<MatchThreeTwo.CurveLerp>().duration = 0.3f;
+					go.AddComponent<TrailRenderer>();
+					Make.Sprite(go.transform, "Main - Sprite");
+					Make.Sprite(go.transform, "Front - Sprite");
 					break;
 				case "ScoreText": go.AddComponent<MeshRenderer>(); go.AddComponent<TextMesh>(); break;
 				case "RocketEffect":

@@ -15,6 +15,7 @@ namespace Host.Scenes
 			Engine.SceneBuilders["BrickBreaker"] = BrickBreakerScene.Build;
 			BubbleShooterGameScene.Register();
 			CanvasUIPrefab.Register();
+			ToolsScenes.Register();
 		}
 
 		/// <summary>An orthographic main camera, as every scene has.</summary>

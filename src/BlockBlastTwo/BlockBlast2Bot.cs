@@ -59,18 +59,19 @@ namespace BlockBlastTwo {
             }
 
             thread = new Thread(() => ThreadLoop());
+            thread.IsBackground = true;
             thread.Start();
         }
 
         void OnDisable() {
             if (thread != null) {
-                thread.Abort();
+                thread = null;
             }
         }
 
         void ThreadLoop() {
             int a = 0;
-            while (true) {
+            while (thread != null) {
                 if (threadActions.Count > 0) {
                     threadActions.Dequeue().Invoke();
                 }

@@ -275,7 +275,6 @@ namespace BlockBlastTwo
 
             // RandomManager is reseeded with the same fixed arguments on every level start.
             RandomManager.Init(0, 10000, 0);
-            BotActive = false;
             // The top and bottom bars are built before ReadLevelJson, so they exist before any
             // move text update.
             SetUpBars();

@@ -107,7 +107,7 @@ namespace BlockBlastTwo
                 }
                 if (child.name.Equals("C"))
                 {
-                    Color temp = ReferanceHandler.instance.TileColors[1];
+                    Color temp = BarColor();
                     temp *= 0.55f;
                     temp.a = 1.0f;
                     child.GetComponent<Image>().color = temp;
@@ -132,6 +132,10 @@ namespace BlockBlastTwo
                 }
             }
             SetScoreBarFill(0);
+        }
+        protected virtual Color BarColor()
+        {
+            return ReferanceHandler.instance.TileColors[1];
         }
         protected virtual void SetRefrances()
         {

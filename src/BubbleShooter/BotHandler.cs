@@ -10,8 +10,8 @@ namespace BubbleShooter
 	public class BotHandler : MonoBehaviour
 	{
 		public static BotHandler instance;
-		public static List<int> BotScores;
-		public static List<int> BotMoves;
+		public static List<int> BotScores = new List<int>();
+		public static List<int> BotMoves = new List<int>();
 		public GameObject BackToEditorButton;
 		public Text BotGames;
 		

@@ -316,7 +316,7 @@ namespace BubbleShooter
                 Dropdown dropdown = instance.objectivesDropDowns[i];
                 InputField amount = instance.objectivesCount[i];
                 
-                amount.text = ObjectivesDataList[i].count.ToString();
+                amount.text = "0";
 
                 dropdown.value = 0;
             }

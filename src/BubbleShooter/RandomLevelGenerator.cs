@@ -1795,7 +1795,7 @@ namespace BubbleShooter
             }   
             else
             {
-                if(GetLevelsData().Count == currLevelNum)
+                if(GetLevelsData().Count < currLevelNum)
                 {
                     Debug.Log("list is over");
                     return;

@@ -367,7 +367,6 @@ namespace MatchThreeTwo
                 LivesManager.TakeLive();
 
             RandomManager.Init(0, 10000, 0);
-            BotActive = false;
             SetUpBars();
             ReadLevelJson("null");
             UpdateMovesUI();

@@ -126,6 +126,7 @@ namespace MatchThreeTwo
         {
             if (thread != null) return;
             thread = new Thread(new ThreadStart(this.ThreadLoop));
+            thread.IsBackground = true;
             thread.Start();
             Log("Thread Started");
         }
@@ -133,13 +134,13 @@ namespace MatchThreeTwo
         private void OnDisable()
         {
             if(thread != null)
-                thread.Abort();
+                thread = null;
         }
 
         private void ThreadLoop()
         {
             int counter = 0;
-            while (true)
+            while (thread != null)
             {
                 if (threadActions.Count > 0)
                 {
@@ -239,6 +240,7 @@ namespace MatchThreeTwo
                     || hintToPlay.move.GetTouchableObject(true) == null || hintToPlay.center.GetTouchableObject(true) == null)
                 {
                     Log("CanPlayMoveTask error");
+                    return;
                 }
                 GameHandler.instance.OnTouchDownTile(hintToPlay.move);
                 GameHandler.instance.OnTouchMoveTile(hintToPlay.center);
@@ -525,7 +527,7 @@ namespace MatchThreeTwo
                 bool a = x < 5;
                 bool b = !a && x < 8;
                 bool c = !a && !b;
-                var ret = a ? hintList[bestIndex] : (b ? hintList[bestIndex2] : hintList[RandomManager.GetBotRandom(0, hints.Count)]);
+                var ret = a ? hintList[bestIndex] : (b ? hintList[bestIndex2] : hintList[RandomManager.GetBotRandom(0, hintList.Count)]);
 
             Log("GetHintToPlay 5 ");
                 return ret;

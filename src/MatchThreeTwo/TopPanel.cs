@@ -6,6 +6,10 @@ namespace MatchThreeTwo
     /// </summary>
     public class TopPanel : BlockBlastTwo.TopPanel
     {
+        protected override Color BarColor()
+        {
+            return ReferanceHandler.instance.TileColors[1];
+        }
         protected override void SetRefrances()
         {
             if (LevelObjectives.instance == null)
