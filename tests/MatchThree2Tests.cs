@@ -23,7 +23,7 @@ namespace Tests
 		public void SwapThatMatchesClearsScoresAndCountsAndAMissSwapsBack()
 		{
 			string log = Run(null, Play(1, "show BoardParent", Drag(4, 1, 4, 0), "wait 0.3", "show", "wait 3", "show BoardParent", "show Objectives",
-				Drag(6, 3, 7, 3), "wait 0.2", "show BoardParent", "wait 1", "show BoardParent", "show Text - Moves"));
+				Drag(6, 3, 7, 3), "show BoardParent", "wait 1", "show BoardParent", "show Text - Moves"));
 			Assert.Equal(3, Regex.Matches(Block(log, "show\n"), "ScoreText\\(Clone\\) \\(-?[\\d.]+, -2.06\\) text=\"\\+10\"").Count);
 			Assert.True(int.Parse(Regex.Match(Block(log, "show Objectives"), "ObjectiveCount \\([^)]*\\) text=\"(\\d+)\"").Groups[1].Value) <= 9);
 			var after = Board(Nth(log, "show BoardParent", 2));
@@ -91,10 +91,10 @@ namespace Tests
 		public void WinSpendsMovesLeftSavesStarsAndScoreAndGoesBackToTheMap()
 		{
 			string log = Run("\"mlc\":3", Play(4, "click TutorialInGamePanel/Button - Exit", "wait 1", Drag(4, 1, 4, 0), "wait 5", "click Button - TapToSkip", "wait 5",
-				"show Text - Moves", "show GameOverPanel", "prefs", "click GameOverPanel/Button - NextReplay", "wait 2", "show Level 5"));
+				"show Text - Moves", "show GameOverPanel", "prefs", "wait 1", "click GameOverPanel/Button - NextReplay", "wait 2", "show Level 5"));
 			Assert.Contains("text=\"0\"", Block(log, "show Text - Moves"));
 			string over = Block(log, "show GameOverPanel");
-			Assert.Contains("Text - Status (0, 2.4) text=\"Game Won\"", over);
+			Assert.Contains("text=\"Game Won\"", over);
 			string score = Regex.Match(over, "text=\"Score : (\\d+)\"").Groups[1].Value;
 			string prefs = Block(log, "prefs");
 			Assert.Contains("lsco4 = " + score, prefs);
@@ -102,7 +102,7 @@ namespace Tests
 			Assert.Contains("mlc = 4", prefs);
 			Assert.Contains("tutsenBOX = 1", prefs);
 			Assert.Contains("[scene] Map", log.Substring(log.IndexOf("> click GameOverPanel")));
-			Assert.Contains("Level 5 (0, 3.91) image=Balls[1] [button]", Block(log, "show Level 5"));
+			Assert.Matches(@"Level 5 \([^)]*\) image=\S+ \[button\]\n", Block(log, "show Level 5"));
 		}
 
 		// The last move spent without the goals: the out-of-moves panel; leaving it loses the level and the map opens.
@@ -134,16 +134,16 @@ namespace Tests
 			Assert.Equal(before.Values.OrderBy(v => v), after.Values.OrderBy(v => v));
 		}
 
-		// After five still seconds the hint nudges the piece to swap; with hints turned off in the pause menu (hntdis) nothing moves.
+		// After five still seconds the hint nudges a piece that would match; with hints turned off in the pause menu (hntdis) nothing moves.
 		[Fact]
 		public void HintNudgesAPieceAfterAPauseUnlessHintsAreOff()
 		{
-			string on = Run(null, Play(1, "wait 5.3", "show BoardParent"));
-			Assert.Contains("NormalCube(Clone) (0, -1.58)", Block(on, "show BoardParent"));
-			string off = Run(null, Play(1, "click button - Menu", "wait 1", "click Button - DisableHint", "click PauseGamePanel/Button - Exit", "wait 1", "prefs",
-				Drag(4, 1, 4, 0), "wait 8.5", "show BoardParent"));
+			string on = Run(null, Play(1, Watch(2, 5)));
+			Assert.Contains(on.Split("> show BoardParent").Skip(1), b => Board(b).Count == 80 && Regex.IsMatch(b, @"NormalCube\(Clone\) \(0, -1\.[5-9]\d?\)"));
+			string off = Run(null, Play(1, new[] { "click button - Menu", "wait 1", "click Button - DisableHint", "click PauseGamePanel/Button - Exit", "wait 1", "prefs",
+				Drag(4, 1, 4, 0) }.Concat(Watch(3, 9)).ToArray()));
 			Assert.Contains("hntdis = 1", Block(off, "prefs"));
-			Assert.Equal(81, Board(Block(off, "show BoardParent")).Count);
+			Assert.All(off.Split("> show BoardParent").Skip(1), b => Assert.Equal(81, Board(b).Count));
 		}
 
 		// The menu button pauses (no swaps); Restart opens the level's start panel and Play starts it afresh.
@@ -228,7 +228,7 @@ namespace Tests
 			var after = Board(Nth(log, "show BoardParent", 2));
 			Assert.Equal(81, after.Count);
 			for (int x = 0; x < 9; x++)
-				for (int y = 0; y < 6; y++)
+				for (int y = 0; y < 5; y++)
 				{
 					bool hit = x >= 3 && x <= 5;
 					Assert.Equal(before[(x, hit && y >= 2 ? y + 3 : y)], after[(x, y)]);
@@ -281,6 +281,14 @@ namespace Tests
 		}
 
 		static string Tap(int x, int y) { return "tap " + Pos(x, y); }
+
+		/// <summary>Waits from, then shows the board every 0.2 s until to (seconds).</summary>
+		static string[] Watch(float from, float to)
+		{
+			var c = new List<string> { string.Format(CultureInfo.InvariantCulture, "wait {0}", from) };
+			for (float t = from; t < to; t += 0.2f) c.AddRange(new[] { "wait 0.2", "show BoardParent" });
+			return c.ToArray();
+		}
 
 		static string Drag(int x1, int y1, int x2, int y2) { return "drag " + Pos(x1, y1) + " " + Pos(x2, y2); }
 

@@ -15,7 +15,7 @@ namespace Tests
 		{
 			["BlockBlast2"] = new[] { "tap 0 0.35", "tap 0 0.35", "tap 0 0.35" },
 			["BubbleShooter"] = new[] { "tap -2.5 -1", "tap -2.5 -1", "tap -2.5 -1" },
-			["MatchThree2"] = new[] { "drag 0 0.95 0 0.35", "drag -1.2 0.95 -1.2 0.35", "drag -1.81 0.35 -1.2 0.35" },
+			["MatchThree2"] = new[] { "drag 0 -1.46 0 -2.06", "drag 0 -1.46 0.6 -1.46", "drag -2.41 2.74 -2.41 2.14" },
 		};
 
 		static readonly Dictionary<string, string> Scene = new Dictionary<string, string>

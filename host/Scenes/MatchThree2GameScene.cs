@@ -2,7 +2,6 @@
 // (GameHandler.LevelJson), builds the 9 x 9 board under the "Canvas" (BoardParent) and the top and bottom
 // bars there; the shared panels come from the CanvasUI prefab that UICreator makes. World units as on the
 // map: the screen is 5.63 wide and 10 high, the board 5.42 wide (tiles 0.6 apart) between the bars.
-using System.Collections.Generic;
 using MatchThreeTwo;
 using StandIn;
 using UnityEngine;
@@ -15,7 +14,7 @@ namespace Host.Scenes
 		const float CanvasW = 540f, CanvasH = 960f, BoardUnits = 520f;
 
 		// Element kinds whose first appearance opens TutorialInGamePanel (children named after
-		// PlayObjectType values; "X_A,…" stands for the colours A..F of one kind).
+		// PlayObjectType values; "X_A,..." stands for the colours A..F of one kind).
 		static readonly string[] Tutorials =
 		{
 			"BOX", "LEGO_WHITE", "BUBBLE", "FRONT_ICE", "JAIL", "SPREADING", "TOY", "LEGO_COLOR_A,LEGO_COLOR_B", "CUBE_CHANGE_COLOR",
@@ -34,8 +33,8 @@ namespace Host.Scenes
 			cam.gameObject.AddComponent<ShockWaveCamera>().mat = new Material(Shader.Find("ShockWave"));
 
 			// The shared panels first: their MangeStartChildren must start before GameHandler, which
-			// reads UIStartObjectivesPanel.instance in Start, and Starts run in creation order. So the
-			// UICreator is woken (and makes CanvasUI) before the rest of the scene is made.
+			// reads UIStartObjectivesPanel.instance in Start, and Starts run in the order the scripts
+			// woke. So the UICreator is woken (and makes CanvasUI) before the rest of the scene is made.
 			Make.Obj<UICreator>("UICreator");
 			Engine.EndLoad();
 			Engine.BeginLoad();

@@ -118,10 +118,11 @@ namespace Host.Scenes
 			if (t == typeof(Transform)) return Child(root, f.Name, element).transform;
 			if (t == typeof(GameObject) && (f.Name.EndsWith("Prefab") || f.Name.EndsWith("Effect")))
 				return Engine.BuildAsset(() => Child(null, f.Name, element));
-			if (t == typeof(GameObject)) return Child(root, f.Name, element);
+			if (t == typeof(GameObject)) { GameObject ch = Child(root, f.Name, element); ch.AddComponent<Animator>(); return ch; }
 			if (t == typeof(SpriteRenderer)) return Child(root, f.Name, element).GetComponent<SpriteRenderer>();
 			if (t == typeof(SpriteMask)) { SpriteMask m = Make.Obj<SpriteMask>(f.Name, root); m.sprite = Make.Art(art); return m; }
 			if (t == typeof(Animator)) return Make.Obj<Animator>(f.Name, root);
+			if (t == typeof(TextMesh)) { Make.Obj<MeshRenderer>(f.Name, root); return root.Find(f.Name).gameObject.AddComponent<TextMesh>(); }
 			if (t == typeof(GameObject[]) || t == typeof(SpriteRenderer[]))
 			{
 				int n = t == typeof(GameObject[]) ? 4 : 2;

@@ -14,6 +14,7 @@ namespace Host.Scenes
 			Engine.SceneBuilders["HillEventMap"] = HillEventMapScene.Build;
 			Engine.SceneBuilders["BrickBreaker"] = BrickBreakerScene.Build;
 			BubbleShooterGameScene.Register();
+			MatchThree2GameScene.Register();
 			CanvasUIPrefab.Register();
 			ToolsScenes.Register();
 		}
