@@ -84,21 +84,21 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData("BlockBlast2", "JsonToyBlastTwo/d/_d/", "_4")]
-		[InlineData("MatchThree2", "bot_data/a/", "_4")]
-		public void BotPlaysEachLevelOfItsFolderWritesItsResultAndEnds(string game, string results, string colors)
+		[InlineData("BlockBlast2", "JsonToyBlastTwo/d/_d/", "4", "true")]
+		[InlineData("MatchThree2", "bot_data/a/", "6", "false")]
+		public void BotPlaysEachLevelOfItsFolderWritesItsResultAndEnds(string game, string results, string colors, string onlyLogic)
 		{
 			string save = NewSave(false);
 			string bot = game + "Bot";
-			string[] run = new[] { "scene " + game + "Game", "set " + bot + " " + bot + ".enabled true", "call " + bot + " " + bot + ".StartBot true" }
-				.Concat(Enumerable.Repeat("wait 100", 10)).ToArray();
+			string[] run = new[] { "scene " + game + "Game", "set " + bot + " " + bot + ".enabled true", "call " + bot + " " + bot + ".StartBot " + onlyLogic }
+				.Concat(Enumerable.Repeat("wait 20", 10)).ToArray();
 			string log = Run(game, save, null, run);
 			int first = game == "BlockBlast2" ? 1 : 6;
 			string dir = Path.Combine(save, "project", results);
 			for (int level = first; level <= first + 1; level++)
 			{
-				Assert.Contains("Level " + level + " | colors : 4 | wins : ", log);
-				Assert.True(File.Exists(Path.Combine(dir, level + colors + ".txt")), "no result for level " + level);
+				Assert.Contains("Level " + level + " | colors : " + colors + " | wins : ", log);
+				Assert.True(File.Exists(Path.Combine(dir, level + "_" + colors + ".txt")), "no result for level " + level);
 			}
 			Assert.True(log.IndexOf("Level " + first + " |") < log.IndexOf("Level " + (first + 1) + " |"));
 			Assert.Contains("[error] no more levels 461", log);
@@ -107,7 +107,7 @@ namespace Tests
 
 		[Theory]
 		[InlineData("BlockBlast2", "tap 0 0.35")]
-		[InlineData("MatchThree2", "drag 0 0.35 0.6 0.35")]
+		[InlineData("MatchThree2", "drag 0 -1.46 0 -2.06")]
 		public void BoardStateSavedUnderAKeyComesBackAfterAMove(string game, string move)
 		{
 			const string target = "GameState GameState";
@@ -234,7 +234,7 @@ namespace Tests
 		{
 			string save = NewSave(false);
 			string log = Run("BlockBlast2", save, null, new[] { "scene BlockBlast2Game", "set BlockBlast2Bot BlockBlast2Bot.enabled true",
-				"call BlockBlast2Bot BlockBlast2Bot.StartBot false" }.Concat(Enumerable.Repeat("wait 100", 10)).ToArray());
+				"call BlockBlast2Bot BlockBlast2Bot.StartBot false" }.Concat(Enumerable.Repeat("wait 20", 10)).ToArray());
 			var r = SimpleJSON.JSON.Parse(File.ReadAllText(Path.Combine(save, "project", "JsonToyBlastTwo", "d", "_d", "1_4.txt")));
 			int I(string k) { return int.Parse(r[k].Value); }
 			Assert.Equal(21, I("wins") + I("loses"));
