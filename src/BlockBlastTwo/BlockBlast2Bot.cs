@@ -48,7 +48,7 @@ namespace BlockBlastTwo {
             }
         }
 
-        private Queue<Action> threadActions = new Queue<Action>();
+        private System.Collections.Concurrent.ConcurrentQueue<Action> threadActions = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
         public static void Log(string s) {
         }
@@ -73,7 +73,7 @@ namespace BlockBlastTwo {
             int a = 0;
             while (thread != null) {
                 if (threadActions.Count > 0) {
-                    threadActions.Dequeue().Invoke();
+                    Action next; if (threadActions.TryDequeue(out next)) next.Invoke();
                 }
 
 

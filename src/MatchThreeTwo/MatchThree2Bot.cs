@@ -11,7 +11,7 @@ namespace MatchThreeTwo
     {
         public static MatchThree2Bot instance;
         private System.Threading.Thread thread;
-        private Queue<Action> threadActions = new Queue<Action>();
+        private System.Collections.Concurrent.ConcurrentQueue<Action> threadActions = new System.Collections.Concurrent.ConcurrentQueue<Action>();
         private Dictionary<int, LevelPlayedData> LevelsData = new Dictionary<int, LevelPlayedData>();
         private int[] times;
         private int maxtimes = 2;
@@ -144,7 +144,7 @@ namespace MatchThreeTwo
             {
                 if (threadActions.Count > 0)
                 {
-                    threadActions.Dequeue().Invoke();
+                    Action next; if (threadActions.TryDequeue(out next)) next.Invoke();
                 }
 
                 if (GameHandler.instance.OnlyLogic)
