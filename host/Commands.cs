@@ -172,6 +172,7 @@ namespace Host
 			if (go == null) throw new ArgumentException("no object " + path);
 			Component c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == type || x.GetType().FullName == type);
 			if (c == null) throw new ArgumentException(path + " has no " + type);
+			if (c is IAPMobile) throw new ArgumentException("IAPMobile is the store's: only billing may call it");
 			return c;
 		}
 

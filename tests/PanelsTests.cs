@@ -204,7 +204,7 @@ namespace Tests
 		public void ShopListsCoinPacksAndTheOfferAndUnpaidBillingGrantsNothing(string game)
 		{
 			string log = HostRun.Run(game, Save("\"cur\":55"), "show Coins/Text - Coins", "click Button - Shop", "wait 1", "show IAPPanel", "show GameCurrency",
-				"click Button - Coins2", "click Button - SpecialOffer", "wait 1", "prefs", "show IAPPanel/SpecialOfferParent");
+				"click Button - Coins2", "click Button - SpecialOffer", "wait 1", "call Managers IAPMobile.OnItemPurchased coins1", "prefs", "show IAPPanel/SpecialOfferParent");
 			Assert.Contains("text=\"55\"", After(log, "show Coins"));
 			string shop = After(log, "show IAPPanel");
 			Assert.Contains("Text - Coins1 (0, 1.35) text=\"100 Coins\"", shop);
@@ -214,6 +214,7 @@ namespace Tests
 			Assert.Contains("Text - Currency (0, 4.48) text=\"55\"", After(log, "show GameCurrency"));
 			Assert.Contains("[IAP] BuyProductID coins2: not paid", log);
 			Assert.Contains("[IAP] BuyProductID specialoffer: not paid", log);
+			Assert.Contains("! IAPMobile is the store's: only billing may call it", log);
 			Assert.Contains("cur = 55", After(log, "prefs"));
 			Assert.DoesNotContain("bbndl", After(log, "prefs"));
 			Assert.Contains("SpecialOfferParent/Button - SpecialOffer", After(log, "show IAPPanel/SpecialOfferParent"));

@@ -107,12 +107,16 @@ namespace Tests
 			Server(save, "cross_promotion.txt", "[{\"package\":\"com.example.other\",\"installpriority\":\"2\",\"cppriority\":\"1\"},"
 				+ "{\"package\":\"com.example.installed\",\"installpriority\":\"3\",\"cppriority\":\"1\"}]");
 			Server(save, "installed.txt", "[[\"1\",\"x\",\"com.example.installed\"]]");
-			string log = HostRun.Run("BlockBlast2", save, "wait 1", "set CrossPromotionAd CrossPromotionAd.currentPackage com.example.other",
+			File.WriteAllBytes(Server(save, "icon/com.example.other.png", ""), System.Convert.FromBase64String(
+				"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
+			string log = HostRun.Run("BlockBlast2", save, "wait 1", "call CrossPromotion CrossPromotion.ImageExist com.example.other",
+				"call CrossPromotion CrossPromotion.ImageExist com.example.installed", "set CrossPromotionAd CrossPromotionAd.currentPackage com.example.other",
 				"call CrossPromotionAd CrossPromotionAd.OnClick", "click Level 1", "wait 1", "click Button - Play", "wait 2",
 				"call NoMovesPanel NoMovesPanel.ShowWithIndex 0 1", "wait 1", "show VideoParent", "click Button - Video", "wait 1", "prefs");
 			string requests = File.ReadAllText(Path.Combine(save, "server", "requests.log"));
 			Assert.Contains("GET /appdata.example/icon/com.example.other.png", requests);
 			Assert.Contains("POST /appdata.example/data/get_installed.php AID=", requests);
+			Assert.Contains("ImageExist com.example.other\n= True\n> call CrossPromotion CrossPromotion.ImageExist com.example.installed\n= False", log);
 			Assert.Contains("analytics: cross promotion clicked com.example.other\nOpenURL: https://play.google.com/store/apps/details?id=com.example.other", log);
 			Assert.Contains("Button - Video/Text - Reward (1.15, -1.25) text=\"install new game\n10 moves\"", log);
 			Assert.Contains("rwrdinstcom.example.other = 1", log);

@@ -1,72 +1,99 @@
 using UnityEngine;
 
 namespace MatchThreeTwo
+
 {
     public class TouchListener : MonoBehaviour
     {
-        private Vector3 lastMousePosition;
+        Vector3 lastMousePosition;
 
+        static Vector3 topRight;
+        static Vector3 downLeft;
+
+        void Start()
+        {
+            initCorners();
+        }
+
+        void initCorners()
+        {
+            RectTransform rectTransform = Board.instance.BoardParent;
+
+            Vector3[] v = new Vector3[4];
+            rectTransform.GetWorldCorners(v);
+            downLeft = v[0];
+            topRight = v[2];
+        }
+
+        // Update is called once per frame
         void Update()
         {
-            Vector3 mousePosition = Input.mousePosition;
-            mousePosition.z = 10;
-            mousePosition = Camera.main.ScreenToWorldPoint(mousePosition);
-            mousePosition.z = 0;
+
+            Vector3 mousePos = Input.mousePosition;
+            mousePos.z = 10f;
+            mousePos = Camera.main.ScreenToWorldPoint(mousePos);
+            mousePos.z = 0f;
+
 
             if (Input.GetMouseButtonDown(0))
             {
-                OnMouseDown(mousePosition);
+                OnMouseDown(mousePos);
             }
             else if (Input.GetMouseButton(0))
             {
-                if (lastMousePosition != mousePosition)
+                if (lastMousePosition != mousePos)
                 {
-                    OnMouseMoved(mousePosition);
+                    OnMouseMoved(mousePos);
                 }
             }
             else if (Input.GetMouseButtonUp(0))
             {
-                OnMouseUp(mousePosition);
+                OnMouseUp(mousePos);
             }
         }
 
-        private void OnMouseDown(Vector3 mousePosition)
+
+        void OnMouseDown(Vector3 mousePosition)
         {
             lastMousePosition = mousePosition;
-            GameHandler.instance.OnTouchDownTile(GetTileFromTouch(mousePosition));
+            Tile toucheTile = GetTileFromTouch(mousePosition);
+
+            GameHandler.instance.OnTouchDownTile(toucheTile);
         }
 
-        private void OnMouseMoved(Vector3 mousePosition)
+        void OnMouseMoved(Vector3 mousePosition)
         {
             lastMousePosition = mousePosition;
-            GameHandler.instance.OnTouchMoveTile(GetTileFromTouch(mousePosition));
+            Tile toucheTile = GetTileFromTouch(mousePosition);
+            GameHandler.instance.OnTouchMoveTile(toucheTile);
+
         }
 
-        private void OnMouseUp(Vector3 mousePosition)
+        void OnMouseUp(Vector3 mousePosition)
         {
-            GameHandler.instance.OnTouchUpTile(GetTileFromTouch(mousePosition));
+            Tile toucheTile = GetTileFromTouch(mousePosition);
+            GameHandler.instance.OnTouchUpTile(toucheTile);
         }
 
         public static Tile GetTileFromTouch(Vector3 position)
         {
-            Tile targetTile = Board.instance.BoardTiles[0][0];
-            position.z = targetTile.GetPosition().z;
-            for (int i = 0; i < Board.instance.BoardTiles.Count; i++)
-            {
-                for (int y = 0; y < Board.instance.BoardTiles[i].Count; y++)
-                {
-                    Tile tile = Board.instance.BoardTiles[i][y];
-                    if (Vector3.Distance(position, tile.GetPosition()) < Vector3.Distance(position, targetTile.GetPosition()))
-                    {
-                        targetTile = tile;
-                    }
-                }
-            }
-            if (Vector3.Distance(targetTile.GetPosition(), position) > Board.instance.GetWorldTileSize() * 0.6f)
-            {
-                targetTile = null;
-            }
-            return targetTile;
+            if (position.x > topRight.x || position.y > topRight.y || position.x < downLeft.x || position.y < downLeft.y)
+                return null;
+
+
+            float totalx = Mathf.Abs(downLeft.x - topRight.x);
+            float totaly = Mathf.Abs(downLeft.y - topRight.y);
+
+            float withOfTile = totalx / Board.MaxBoardCells;
+            float heightOfTile = totaly / Board.MaxBoardCells;
+
+            int indexX = (int)(Mathf.Abs(downLeft.x - position.x) / withOfTile);
+            int indexY = (int)(Mathf.Abs(downLeft.y - position.y) / heightOfTile);
+
+            return Board.instance.BoardTiles[indexX][indexY];
         }
+
     }
+
+
 }

@@ -13,13 +13,12 @@
 //   contactus_consumed.txt      the ids that contactus_con.php was called for
 //   cross_promotion.txt         reply of get_data.php: JSON array of {package, installpriority, cppriority} ["[]"]
 //   installed.txt               reply of get_installed.php: JSON array of arrays, [2] = package ["[]"]
-//   icon/<package>.png          the icon GET /appdata.example/icon/<package>.png serves [a plain 64x64 PNG]
+//   icon/<package>.png          the icon GET /appdata.example/icon/<package>.png serves [404]
 // Its own endpoint: GET /standin/<file> reads a file of the data folder, POST or PUT /standin/<file> writes
 // the request body to it (e.g. curl --data-binary @reply.txt {Url}/standin/contactus_reply.txt).
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -140,8 +139,9 @@ namespace StandIn
 			{
 				string icon = path.Substring("/appdata.example/".Length);
 				if (!SafePath(icon)) return Text(404, "no icon", out reply);
+				lock (files) reply = File.Exists(Full(icon)) ? File.ReadAllBytes(Full(icon)) : null;
+				if (reply == null) return Text(404, "no icon", out reply);
 				type = "image/png";
-				lock (files) reply = File.Exists(Full(icon)) ? File.ReadAllBytes(Full(icon)) : Png(64, 64);
 				return 200;
 			}
 			return Text(404, "no endpoint " + path, out reply);
@@ -181,43 +181,6 @@ namespace StandIn
 				form[WebUtility.UrlDecode(k)] = WebUtility.UrlDecode(v);
 			}
 			return form;
-		}
-
-		/// <summary>A plain grey RGB PNG of the given size.</summary>
-		static byte[] Png(int w, int h)
-		{
-			byte[] raw = new byte[h * (1 + 3 * w)];
-			for (int i = 0; i < raw.Length; i++) raw[i] = (byte)(i % (1 + 3 * w) == 0 ? 0 : 0x80);
-			MemoryStream z = new MemoryStream();
-			using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
-			MemoryStream png = new MemoryStream();
-			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A });
-			byte[] ihdr = new byte[13];
-			Be(ihdr, 0, w); Be(ihdr, 4, h); ihdr[8] = 8; ihdr[9] = 2;
-			Chunk(png, "IHDR", ihdr);
-			Chunk(png, "IDAT", z.ToArray());
-			Chunk(png, "IEND", new byte[0]);
-			return png.ToArray();
-		}
-
-		static void Be(byte[] b, int at, int v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
-
-		static void Chunk(Stream s, string name, byte[] data)
-		{
-			byte[] head = new byte[8];
-			Be(head, 0, data.Length);
-			Encoding.ASCII.GetBytes(name, 0, 4, head, 4);
-			s.Write(head, 0, 8);
-			s.Write(data, 0, data.Length);
-			uint crc = 0xFFFFFFFF;
-			for (int i = 4; i < 8 + data.Length; i++)
-			{
-				crc ^= i < 8 ? head[i] : data[i - 8];
-				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-			}
-			byte[] tail = new byte[4];
-			Be(tail, 0, (int)~crc);
-			s.Write(tail, 0, 4);
 		}
 
 		public void Dispose() { try { listener.Close(); } catch (Exception) { } }
