@@ -134,6 +134,8 @@ public class FillHeartsPanel : MenuPanel, IManageStart
 			LivesManager.AddLives();
 			ServerEventsAnalytics.SendEvent(ServerEventsAnalytics.EVENT_ID.COIN_USE, price);
 			GameCurrency.instance.UpdateAmount();
+			if (Common.instance != null)
+				Common.instance.RefreshCurrency(0);
 			GameCurrency.instance.Hide();
 			ShowAfterClose = null;
 			Hide();

@@ -107,6 +107,7 @@ public class LoseHeartPanel : MenuPanel, IManageStart
         }
         else
         {
+            ShowAfterClose = null;
             action();
         }
         

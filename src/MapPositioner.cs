@@ -68,6 +68,7 @@ public class MapPositioner : MonoBehaviour
 		bool levelWon = ArrivedFromLevelWon && MaxLevel < MaxLevelAvialable();
 		ArrivedFromLevelWon = false;
 		PiggyBankButton.SetPositionOnStart(levelWon);
+		PiggyBankMapButton.instance.gameObject.SetActive(PiggyBankMapButton.CanShowInMap(levelWon));
 
 		if (levelWon)
 		{

@@ -70,6 +70,9 @@ public class MapUIPositioner : MonoBehaviour
         {
             DailyPrizeButton.SetActive(DailyRewardPanel.CanShowDailyReward() && PlayerPrefs.GetInt("mlc" + Common.GetSpecificGameModePrefix(Common.EGAME_MODE.NORMAL)) > 6);
         }
+        CompleteLevelsEventButton.SetActive(!EventCompleteLevels.GetDidWinAndCollectReward());
+        CollectStarsEventButton.SetActive(!EventCollectStars.GetDidWinAndCollectReward());
+        CollectItemsEventButton.SetActive(!EventCollectItems.GetDidWinAndCollectReward());
     }
 
     private void SetPosition(RectTransform anchor, RectTransform[] array, bool add)

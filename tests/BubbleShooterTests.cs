@@ -225,6 +225,11 @@ namespace Tests
 			Assert.Contains("BallsParent/NORMAL_BUBBLE(Clone)/MainSprite (2.48, 2.85) sprite=BubblesSprites[0]", board);
 			Assert.Contains("BallsParent/NORMAL_BUBBLE(Clone)/MainSprite (1.93, 2.85) sprite=BubblesSprites[0]", board);
 			Assert.Equal("8", Goal(After(log, "show TopPanel_1")));
+
+			// a ball that lands beside level 4's spike shakes its neighbours and the move is counted
+			log = Play(4, "\"mlc\":4", "tap 1.93 1.91", "wait 3", "show TopPanel_1");
+			Assert.DoesNotContain("[exception]", log);
+			Assert.Equal("19", Moves(After(log, "show TopPanel_1")));
 		}
 
 		[Fact]

@@ -49,7 +49,8 @@ namespace Tests
 		[Fact]
 		public void CountEventAtItsGoalCollectsThreePrizesAndItsButtonGoes()
 		{
-			string log = HostRun.Run("BlockBlast2", Save(",\"mlc\":12,\"comLVLPiS\":" + Week + ",\"comLVLProg\":10"),
+			string save = Save(",\"mlc\":12,\"comLVLPiS\":" + Week + ",\"comLVLProg\":10");
+			string log = HostRun.Run("BlockBlast2", save,
 				"click CompleteLevelsEventButton", "wait 1", "show CountEventPanel", "wait 0.5", "show Button - Collect/Finger", "click Button - Collect", "wait 1", "show PrizePanel",
 				"click PrizePanel/Button - OK", "wait 1", "show Canvas/MapUI", "prefs");
 			string panel = Out(log, "show CountEventPanel");
@@ -66,7 +67,15 @@ namespace Tests
 			Assert.DoesNotContain("CompleteLevelsEventButton", After(log, "show Canvas/MapUI"));
 			Assert.Contains("CollectStarsEventButton", After(log, "show Canvas/MapUI"));
 			Assert.Contains("comLVLPiW = " + Week, After(log, "prefs"));
-			Assert.Matches("cur = (25|30)", After(log, "prefs"));
+			string cur = Regex.Match(After(log, "prefs"), "cur = \\d+").Value;
+			Assert.Matches("cur = (25|30)", cur);
+
+			// the map opened again in the same event week: no button, so no second prize
+			log = HostRun.Run("BlockBlast2", save, "wait 1", "show Canvas/MapUI", "click CompleteLevelsEventButton", "prefs");
+			Assert.DoesNotContain("CompleteLevelsEventButton", Out(log, "show Canvas/MapUI"));
+			Assert.Contains("CollectStarsEventButton", Out(log, "show Canvas/MapUI"));
+			Assert.Contains("! no active object CompleteLevelsEventButton", log);
+			Assert.Contains(cur, After(log, "prefs"));
 		}
 
 		[Fact]

@@ -103,6 +103,11 @@ namespace Tests
 			Assert.Contains("tutsenBOX = 1", prefs);
 			Assert.Contains("[scene] Map", log.Substring(log.IndexOf("> click GameOverPanel")));
 			Assert.Matches(@"Level 5 \([^)]*\) image=\S+ \[button\]\n", Block(log, "show Level 5"));
+
+			// Level 2's end game sets colour switches off against each other: each fires once and the win is saved.
+			string two = Run("\"mlc\":1", Play(2, "wait 1", Drag(5, 2, 5, 3), "wait 4", Drag(5, 3, 5, 4), "wait 95", "show GameOverPanel", "prefs"));
+			Assert.Contains("text=\"Game Won\"", Block(two, "show GameOverPanel"));
+			Assert.Contains("lsta2 = 3", Block(two, "prefs"));
 		}
 
 		// The last move spent without the goals: the out-of-moves panel; leaving it loses the level and the map opens.

@@ -185,16 +185,23 @@ namespace Tests
 		{
 			const string lives = "show HeartsBar/Text - Lives";
 			string log = HostRun.Run(game, Save("\"cur\":100,\"zls\":" + (Unix() + 9000)), "click HillEventButton", "wait 1", "click InstructionsPanel/Button - Exit", "wait 1",
-				lives, "click Level 1", "wait 1", "click Button - Play", "wait 1", "show FillHeartsPanel/Button - Buy", "click FillHeartsPanel/Button - Buy", "wait 2", lives, "prefs",
-				"click Button - Play", "wait 4", "click button - Menu", "wait 1", "click Button - Map", "wait 1", "show LoseHeartPanel/Button - Act", "click Button - Act", "wait 2", lives,
-				"click Level 1", "wait 1", "click Button - Play", "wait 4", "call GameHandler GameHandler.OnGameWin", "wait 2", "click GameOverPanel/Button - Exit", "wait 2", lives);
+				lives, "click Level 1", "wait 1", "click Button - Play", "wait 1", "show FillHeartsPanel/Button - Buy", "click FillHeartsPanel/Button - Buy", "wait 2", lives,
+				"show HillUI/Text - Coins", "prefs", "click Button - Play", "wait 4", "click button - Menu", "wait 1", "click Button - Map", "wait 1",
+				"show LoseHeartPanel/Button - Act", "click Button - Act", "wait 2", "click InstructionsPanel/Button - Exit", "wait 1", lives,
+				"click Level 1", "wait 1", "click Button - Play", "wait 4", "call GameHandler GameHandler.OnGameWin", "wait 2", "click GameOverPanel/Button - Exit", "wait 2",
+				"click InstructionsPanel/Button - Exit", "wait 1", lives, "click Level 1", "wait 1", "click Button - Play", "wait 4", "click button - Menu", "wait 1",
+				"click PauseGamePanel/Button - Restart", "wait 1", "click LoseHeartPanel/Button - Act", "wait 2", "show PauseGamePanel", "show StartGamePanel/Text - Level");
 			Assert.Contains("text=\"0\"", After(log, lives));
 			Assert.Contains("Text - Price (0.31, -1.25) text=\"25\"", After(log, "show FillHeartsPanel"));
 			Assert.Contains("text=\"5\"", After(log, lives, 2));
 			Assert.Contains("cur = 75", After(log, "prefs"));
+			Assert.Contains("text=\"75\"", After(log, "show HillUI/Text - Coins"));   // the map's counter too
 			Assert.Contains("Text - Button (0, -1.25) text=\"Exit\"", After(log, "show LoseHeartPanel"));
 			Assert.Contains("text=\"4\"", After(log, lives, 3));   // the level took one
 			Assert.Contains("text=\"4\"", After(log, lives, 4));   // the next took one and its win gave it back
+			// Restart's "Retry" opens the start panel alone; the pause panel it came from stays closed
+			Assert.Contains("! no active object PauseGamePanel", After(log, "show PauseGamePanel"));
+			Assert.Contains("text=\"Level 1\"", After(log, "show StartGamePanel/Text - Level"));
 		}
 
 		[Theory]
@@ -247,10 +254,11 @@ namespace Tests
 		public void PiggyBankFillsFromLevel45UpToAHundredAndUnpaidClaimingKeepsTheCoins(string game)
 		{
 			string[] win = { "wait 4", "set GameHandler GameHandler.ScoreMade 5000", "call GameHandler GameHandler.OnGameWin", "wait 3" };
-			string log = HostRun.Run(game, Save("\"mlc\":43,\"pigc\":96"), new[] { "call StartGamePanel StartGamePanel.PlayLevel 1 44" }.Concat(win)
+			string log = HostRun.Run(game, Save("\"mlc\":43,\"pigc\":96"), new[] { "show PiggyBankMapButton", "call StartGamePanel StartGamePanel.PlayLevel 1 44" }.Concat(win)
 				.Concat(new[] { "show GameOverPanel", "prefs", "click GameOverPanel/Button - Exit", "wait 2", "call StartGamePanel StartGamePanel.PlayLevel 1 45" }).Concat(win)
 				.Concat(new[] { "show GameOverPanel", "prefs", "click GameOverPanel/Button - Exit", "wait 2", "click PiggyBankMapButton", "show PiggyBankPanel",
 					"click PiggyBankPanel/Button - Buy", "prefs" }).ToArray());
+			Assert.Contains("! no active object PiggyBankMapButton", After(log, "show PiggyBankMapButton"));   // the map shows it from level 45
 			Assert.DoesNotContain("PigParent", After(log, "show GameOverPanel"));
 			Assert.Contains("pigc = 96", After(log, "prefs"));
 			Assert.Contains("GameOverPanel/PigParent/PiggyBankButton", After(log, "show GameOverPanel", 2));

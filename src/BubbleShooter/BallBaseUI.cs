@@ -332,7 +332,10 @@ namespace BubbleShooter
             {
                 yield break;
             }
-            counter.counter++;
+            if (counter != null)
+            {
+                counter.counter++;
+            }
             shakeCounter = counter;
             logicShakePhase = GameHandler.instance.LogicHitPhase;
 
@@ -362,7 +365,10 @@ namespace BubbleShooter
                 yield return null;
             }
             transform.position = startPosition;
-            counter.counter--;
+            if (counter != null)
+            {
+                counter.counter--;
+            }
             shakeCounter = null;
         }
 

@@ -28,6 +28,11 @@ namespace MatchThreeTwo
             return true;
         }
 
+        public override bool GetIsIgnoreColorSwitch()
+        {
+            return true;
+        }
+
         public override int GetSpreadPriority()
         {
             return 0;
