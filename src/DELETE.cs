@@ -154,6 +154,7 @@ public class DELETE : MonoBehaviour
             
             JSONpReader["rules"]["moves"] = "45";
             JSONpReader["rules"]["score"] = "2000";
+            SaveAndReadFromFile.instance.WritingToFile(i.ToString(), JSONpReader.ToString(), SaveAndReadFromFile.GetRootProjectPath() + "/JsonToyBlastTwo/nowin/sorted/", "");
         }
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -83,24 +84,32 @@ namespace Tests
 			Assert.Contains("input=\"314\"", end);
 		}
 
+		// The first level of a copy of the bot's folder can't be won (1 move, 60 cubes): it is played at each colour
+		// count in turn, then the next level at the most.
 		[Theory]
-		[InlineData("BlockBlast2", "JsonToyBlastTwo/d/_d/", "4", "true")]
-		[InlineData("MatchThree2", "bot_data/a/", "6", "false")]
-		public void BotPlaysEachLevelOfItsFolderWritesItsResultAndEnds(string game, string results, string colors, string onlyLogic)
+		[InlineData("BlockBlast2", "JsonToyBlastTwo/d/", "JsonToyBlastTwo/d/_d/", "5 4 3", "true")]
+		[InlineData("MatchThree2", "JsonMatchThreeTwo/", "bot_data/a/", "6 5 4", "false")]
+		public void BotPlaysEachLevelOfItsFolderWritesItsResultAndEnds(string game, string levels, string results, string colors, string onlyLogic)
 		{
-			string save = NewSave(false);
+			string save = NewSave(false), data = DataCopy(game);
+			int first = game == "BlockBlast2" ? 1 : 6;
+			string level = Path.Combine(data, levels, first + ".txt");
+			File.WriteAllText(level, Regex.Replace(Regex.Replace(File.ReadAllText(level), "\"moves\":\"\\d+\"", "\"moves\":\"1\""), "\"count\":\"\\d+\"", "\"count\":\"60\""));
 			string bot = game + "Bot";
 			string[] run = new[] { "scene " + game + "Game", "set " + bot + " " + bot + ".enabled true", "call " + bot + " " + bot + ".StartBot " + onlyLogic }
 				.Concat(Enumerable.Repeat("wait 20", 10)).ToArray();
-			string log = Run(game, save, null, run);
-			int first = game == "BlockBlast2" ? 1 : 6;
+			string log = Run(game, save, data, run);
 			string dir = Path.Combine(save, "project", results);
-			for (int level = first; level <= first + 1; level++)
+			string[] counts = colors.Split(' ');
+			int at = 0;
+			foreach (string c in counts)
 			{
-				Assert.Contains("Level " + level + " | colors : " + colors + " | wins : ", log);
-				Assert.True(File.Exists(Path.Combine(dir, level + "_" + colors + ".txt")), "no result for level " + level);
+				at = log.IndexOf("Level " + first + " | colors : " + c + " | wins : 0 |", at);
+				Assert.True(at >= 0, "level " + first + " not played at " + c + " colours in turn");
+				Assert.True(File.Exists(Path.Combine(dir, first + "_" + c + ".txt")), "no result for " + c + " colours");
 			}
-			Assert.True(log.IndexOf("Level " + first + " |") < log.IndexOf("Level " + (first + 1) + " |"));
+			Assert.True(log.IndexOf("Level " + (first + 1) + " | colors : " + counts[0] + " | wins : ", at) > at);
+			Assert.True(File.Exists(Path.Combine(dir, (first + 1) + "_" + counts[0] + ".txt")), "no result for level " + (first + 1));
 			Assert.Contains("[error] no more levels 461", log);
 			Assert.DoesNotContain("[exception]", log);
 		}
@@ -170,10 +179,12 @@ namespace Tests
 		public void LevelPassesBindRateSortAndEncodeTheLevelFiles()
 		{
 			string save = NewSave(false);
-			string log = Run("BlockBlast2", save, null, "scene Tools", "call DELETE DELETE.bindLevels", "call DELETE DELETE.setzerocolors",
-				"call DELETE DELETE.setwincolorandmoves", "call DELETE DELETE.handleNoWin", "set LevelSort LevelSort.CreateMetaFromLevelSet1 true", "wait 0.1",
-				"set LevelSort LevelSort.SortMetaToFoldersById true", "wait 0.1");
 			string blast = Path.Combine(save, "project", "JsonToyBlastTwo");
+			Directory.CreateDirectory(Path.Combine(blast, "nowin", "sorted"));
+			File.WriteAllText(Path.Combine(blast, "nowin", "sorted", "6.txt"), "{\"rules\":{\"moves\":\"40\",\"score\":\"900\",\"colors\":\"3\"}}");
+			string log = Run("BlockBlast2", save, null, "scene Tools", "call DELETE DELETE.bindLevels", "call DELETE DELETE.setzerocolors",
+				"call DELETE DELETE.setwincolorandmoves", "call DELETE DELETE.handleNoWin", "call DELETE DELETE.nowinmovesscore",
+				"set LevelSort LevelSort.CreateMetaFromLevelSet1 true", "wait 0.1", "set LevelSort LevelSort.SortMetaToFoldersById true", "wait 0.1");
 			var bound = SimpleJSON.JSON.Parse(File.ReadAllText(Path.Combine(blast, "binded", "1.txt")));
 			Assert.Equal("2", bound["aj3"]["wins"].Value);
 			Assert.Equal("6", bound["objs"]["0"]["count"].Value);
@@ -182,6 +193,8 @@ namespace Tests
 			Assert.Equal(new[] { "15", "2700", "4" }, new[] { rated["moves"].Value, rated["score"].Value, rated["colors"].Value });
 			Assert.Contains("no win 2\nno win 7\nno win count 2", log.Replace("\r", ""));
 			Assert.StartsWith(File.ReadAllText(Path.Combine(blast, "binded", "7.txt")).TrimEnd('}'), File.ReadAllText(Path.Combine(blast, "nowin", "sorted", "2.txt")));
+			var noWin = SimpleJSON.JSON.Parse(File.ReadAllText(Path.Combine(blast, "nowin", "sorted", "6.txt")))["rules"];
+			Assert.Equal(new[] { "45", "2000", "3" }, new[] { noWin["moves"].Value, noWin["score"].Value, noWin["colors"].Value });
 			string match = Path.Combine(save, "project", "JsonMatchThreeTwo", "1");
 			Assert.Equal("2,7,10", File.ReadAllText(Path.Combine(match, "meta_unsorted", "2.txt")));
 			string[] sorted = Enumerable.Range(1, 3).Select(i => File.ReadAllText(Path.Combine(match, "levels_sorted", i + ".txt"))).ToArray();
@@ -235,13 +248,13 @@ namespace Tests
 			string save = NewSave(false);
 			string log = Run("BlockBlast2", save, null, new[] { "scene BlockBlast2Game", "set BlockBlast2Bot BlockBlast2Bot.enabled true",
 				"call BlockBlast2Bot BlockBlast2Bot.StartBot false" }.Concat(Enumerable.Repeat("wait 20", 10)).ToArray());
-			var r = SimpleJSON.JSON.Parse(File.ReadAllText(Path.Combine(save, "project", "JsonToyBlastTwo", "d", "_d", "1_4.txt")));
+			var r = SimpleJSON.JSON.Parse(File.ReadAllText(Path.Combine(save, "project", "JsonToyBlastTwo", "d", "_d", "1_5.txt")));
 			int I(string k) { return int.Parse(r[k].Value); }
 			Assert.Equal(21, I("wins") + I("loses"));
 			Assert.True(I("Lscore") <= I("Ascore") && I("Ascore") <= I("Hscore"));
 			Assert.True(I("Lmoves") <= I("Amoves") && I("Amoves") <= I("Hmoves") && I("Hmoves") <= 5);
-			Assert.Equal("4", r["colors"].Value);
-			Assert.Contains("Level 1 | colors : 4 | wins : " + I("wins") + " | loses : " + I("loses") + "\nHscore : " + I("Hscore"), log.Replace("\r", ""));
+			Assert.Equal("5", r["colors"].Value);
+			Assert.Contains("Level 1 | colors : 5 | wins : " + I("wins") + " | loses : " + I("loses") + "\nHscore : " + I("Hscore"), log.Replace("\r", ""));
 		}
 
 		// ---- helpers ----

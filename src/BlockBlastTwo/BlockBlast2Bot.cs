@@ -125,6 +125,7 @@ namespace BlockBlastTwo {
 
 
             GameHandler.instance.ReadLevelJson(level);
+            GameHandler.LevelJson["rules"]["colors"] = maxColors.ToString();
             GameHandler.instance.MaxColor = maxColors;
             times = new int[] {maxtimes, maxtimes, maxtimes};
 

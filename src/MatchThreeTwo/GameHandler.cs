@@ -1341,9 +1341,9 @@ namespace MatchThreeTwo
                 if (OnGameOver != null)
                     OnGameOver(false, true);
                 isGameOver = true;
-                // With OnlyLogic set, returns before the no-moves panel and before the
-                // out-of-moves count rises.
-                if (OnlyLogic)
+                // With OnlyLogic or BotActive set, returns before the no-moves panel and before
+                // the out-of-moves count rises.
+                if (OnlyLogic || BotActive)
                     return;
 
                 OnNoMoreMoves();
@@ -4467,7 +4467,9 @@ namespace MatchThreeTwo
                             if (mainPlayObject != null)
                             {
                                 mainPlayObject.DestroySelfDisableEffect(true, false);
-                                mainPlayObject = Board.instance.CommonCreateNewPlayObject(randomTile, tileAndType[randomTile], mainPlayObject.SubType, false, true, 0, false);
+                                // The bot's path shows no missile, so its type is picked here.
+                                PlayObjectBaseLogic.PlayObjectType missleType = BotActive ? (RandomManager.GetRandom(0, 2) == 1 ? PlayObjectBaseLogic.PlayObjectType.MISSLE_VERTICAL : PlayObjectBaseLogic.PlayObjectType.MISSLE_HORIZONTAL) : tileAndType[randomTile];
+                                mainPlayObject = Board.instance.CommonCreateNewPlayObject(randomTile, missleType, mainPlayObject.SubType, false, true, 0, false);
                                 mainPlayObject.OnShowCreationEffect(boostBCounter);
 
 

@@ -196,6 +196,7 @@ namespace MatchThreeTwo
             }
 
             GameHandler.instance.ReadLevelJson(txt);
+            GameHandler.LevelJson["rules"]["colors"] = maxColors.ToString();
             GameHandler.instance.MaxColor = maxColors;
             times = new int[3];
             times[0] = maxtimes;
@@ -349,7 +350,7 @@ namespace MatchThreeTwo
                     });
                     TasksManager.CreateTask(true).AddAction(() =>
                     {
-                        if (GameHandler.instance.MaxColor > 3 && levelData.wins < 1)
+                        if (GameHandler.instance.MaxColor > 4 && levelData.wins < 1)
                         {
                             maxColors--;
                         }
