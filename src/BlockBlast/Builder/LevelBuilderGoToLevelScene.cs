@@ -36,7 +36,11 @@ namespace BlockBlast.Builder
             int level;
             if (LevelInputField.text.Length > 0)
             {
-                level = int.Parse(LevelInputField.text);
+                if (!int.TryParse(LevelInputField.text, out level))
+                {
+                    ShowError("invalid level");
+                    return;
+                }
             }
             else
             {
