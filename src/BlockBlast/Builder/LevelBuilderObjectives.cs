@@ -24,7 +24,7 @@ namespace BlockBlast.Builder
                 var countInput = LevelBuilderHandler.instance.objectivesCount[i];
                 var objective = new ObjectiveData();
                 objective.type = int.Parse(drop.options[drop.value].text);
-                objective.count = int.Parse(countInput.text);
+                objective.count = int.TryParse(countInput.text, out var count) ? count : 0;
                 ObjectivesDataList.Add(objective);
             }
         }
@@ -34,7 +34,7 @@ namespace BlockBlast.Builder
             {
                 var drop = LevelBuilderHandler.instance.objectivesDropDowns[i];
                 var countInput = LevelBuilderHandler.instance.objectivesCount[i];
-                countInput.text = ObjectivesDataList[i].count.ToString();
+                countInput.text = "0";
                 drop.value = 0;
             }
 
