@@ -94,6 +94,7 @@ namespace BlockBlastTwo
         protected override void OnDestroy(bool disableEvents)
         {
             GameHandler.instance.OnFallDownFinish.Remove(this);
+            GameHandler.instance.OnMoveFinishEvent -= OnMoveFinish;
             base.OnDestroy(disableEvents);
         }
 
