@@ -128,7 +128,7 @@ public class BreakEffect : MonoBehaviour {
 
         for (int i = 0; i < shapes.Count; i++) {
             Texture2D texture = shapes[i].CreateTexture();
-            Sprite sprite = Sprite.Create(shapes[i].CreateTexture(), new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
+            Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
             GameObject mask = new GameObject();
             SpriteMask m = mask.AddComponent<SpriteMask>();
             m.sprite = sprite;
@@ -142,7 +142,7 @@ public class BreakEffect : MonoBehaviour {
 
             GameObject visible = new GameObject();
             SpriteRenderer sp = visible.AddComponent<SpriteRenderer>();
-            sp.sortingLayerID = SortingLayer.GetLayerValueFromID((int)SortingLayers.Blocks);
+            sp.sortingLayerID = SortingLayerHelper.GetID(SortingLayers.Blocks);
             sp.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
             sp.GetComponent<SpriteRenderer>().sprite = ReferanceHandler.instance.Items[0];
             visible.transform.SetParent(mask.transform);
