@@ -87,7 +87,7 @@ namespace BlockBlastTwo
         public IEnumerator ChangeColor(PlayObjectBaseLogic.PlayObjectColor subType,CounterByReferance counter) 
         {
             yield return new WaitForSeconds(Random.Range(0, 0.15f * 2));
-            MainSprite.sprite = ReferanceHandler.instance.Items[(int)objectLogic.SubType - 1];
+            MainSprite.sprite = ReferanceHandler.instance.ItemsReplaceable[(int)objectLogic.SubType - 1];
             if (!objectLogic.CurrentTile.IsWall())
             { 
                 GameObject burstEffect = ReferanceHandler.Get(ReferanceHandler.instance.EndGameBoostCreationEffect);
