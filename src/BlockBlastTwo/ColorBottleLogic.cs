@@ -15,7 +15,7 @@ namespace BlockBlastTwo
             var sameGroupBuster = hitter.parent == null || hitter.parent.hitData == null ||
                 (hitter.parent.hitData.playObject.GetIsBoost() == false && hitter.parent.hitData.playObject.GetIsHitAsBoost() == false);
 
-            var notSameGroupBuster = hitter != null || hitter.hitData != null ||
+            var notSameGroupBuster = hitter == null || hitter.hitData == null ||
                 (hitter.hitData.playObject.GetIsBoost() == false && hitter.hitData.playObject.GetIsHitAsBoost() == false);
 
             if (!changed)
