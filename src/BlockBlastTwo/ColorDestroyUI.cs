@@ -157,7 +157,7 @@ namespace BlockBlastTwo
         {
             List<HitTreeData> orderedHitData = new List<HitTreeData>(data.childrens);
 
-            for (int i = orderedHitData.Count - 1; i >= 1; i--)
+            for (int i = orderedHitData.Count - 1; i >= 0; i--)
             {
                 if (orderedHitData[i].hitData.tile.GetMainObject() == null)
                 {
