@@ -9,6 +9,8 @@ namespace BlockBlastTwo
 
         bool canExplode;
 
+        bool exploded;
+
         int cubesToCollect = 10;
 
         static bool oneDestroyed = false;
@@ -31,6 +33,11 @@ namespace BlockBlastTwo
         private void OnMoveFinish()
         {
             oneDestroyed = false;
+
+            if (exploded)
+            {
+                GameHandler.instance.OnMoveFinishEvent -= OnMoveFinish;
+            }
         }
 
         void OnPlayobjectDestroyed(PlayObjectBaseLogic objectLogic)
@@ -70,6 +77,7 @@ namespace BlockBlastTwo
             }
 
             GameHandler.instance.OnFallDownFinish.Remove(this);
+            exploded = true;
 
             repeatHitTiles.Add(CurrentTile);
 
