@@ -43,7 +43,7 @@ namespace BlockBlastTwo
                     current.DestroySelfDisableEffect(true, false);
                     fallDown = true;
 
-                    logics.RemoveAt(i);
+                    logics.Remove(current);
 
                     continue;
                 }
@@ -104,6 +104,7 @@ namespace BlockBlastTwo
 
         protected override void OnDestroy(bool disableEvents)
         {
+            logics.Remove(this);
             base.OnDestroy(disableEvents);
         }
 
