@@ -52,5 +52,11 @@ namespace BlockBlastTwo
 
             base.OnHit(hitter, counter);
         }
+
+        protected override void OnDestroy(bool disableEvents)
+        {
+            GameHandler.instance.OnMoveFinishEvent -= OnMoveFinish;
+            base.OnDestroy(disableEvents);
+        }
     }
 }
