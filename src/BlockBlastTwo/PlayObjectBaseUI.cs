@@ -149,7 +149,7 @@ namespace BlockBlastTwo
                 }
                 else
                 {
-                    transform.position = Vector3.Lerp(transform.position, center, (normalize - phaseA) * ((1 - phaseA) / 1f));
+                    transform.position = Vector3.Lerp(transform.position, center, (normalize - phaseA) / (1 - phaseA));
                 }
 
                 yield return null;
@@ -229,6 +229,10 @@ namespace BlockBlastTwo
                 }
                 yield return null;
             }
+            if (reduceCounter == false)
+            {
+                counter.counter--;
+            }
         }
         protected void CacheEffects()
         {
@@ -296,7 +300,7 @@ namespace BlockBlastTwo
                     {
                         item.sortingOrder += 10;
                     }
-                    CurveLerp.Add(mainAndSub, childObj);
+                    CurveLerp.Add(mainAndSub, curveObj);
                 }
                 float endWidth = LevelObjectives.instance.GetObjectiveWidth(objectLogic);
                 float startWidth = curveObj.GetComponentInChildren<SpriteRenderer>(true).bounds.size.x;
