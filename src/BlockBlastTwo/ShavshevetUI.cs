@@ -60,6 +60,7 @@ namespace BlockBlastTwo
 					{
 						base.OnHitEvent(data, counter);
 					}));
+					return;
 				}
 			}
 			base.OnHitEvent(data, counter);
