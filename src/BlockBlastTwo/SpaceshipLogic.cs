@@ -44,6 +44,7 @@ namespace BlockBlastTwo
 				}
 				int firstValidIndex = -1;
 				int lastValidIndex = -1;
+				int validCount = 0;
 				for (int i = 0; i < spaceShips.Count; i++)
 				{
 					SpaceshipLogic current = spaceShips[i];
@@ -52,6 +53,11 @@ namespace BlockBlastTwo
 						continue;
 					}
 
+					if (validCount == tiles.Count)
+					{
+						break;
+					}
+					validCount++;
 					firstValidIndex = firstValidIndex == -1 ? i : firstValidIndex;
 					lastValidIndex = i;
 				}
