@@ -299,7 +299,7 @@ public class BonusEventHandler : MonoBehaviour, IManageStart
 
     private void SetPrizeList()
     {
-        if (PlayerPrefs.GetInt(prefs + "Pi") != GetLastSetWon())
+        if (PlayerPrefs.GetInt(prefs + "Pi", -1) != GetLastSetWon())
         {
             PlayerPrefs.SetInt(prefs + "Pi", GetLastSetWon());
             PlayerPrefs.SetInt(prefs + "PiA", UnityEngine.Random.Range(0, 3));
