@@ -15,7 +15,7 @@ namespace Tests
 		{
 			List<string> commands = new List<string> { "scene BrickBreaker", "show" };
 			for (int i = 0; i < 30; i++) { commands.Add("wait 0.1"); commands.Add("show Ball"); }
-			commands.AddRange(new[] { "show", "drag 0 -4 2 -4", "show Paddle" });
+			commands.AddRange(new[] { "show", "drag 0 -4 2 -4", "show Paddle", "drag 1.8 -4 1.9 -4", "key Mouse0 down", "wait 0.5", "show Paddle", "wait 0.02", "show Paddle" });
 			string log = HostRun.Run("BlockBlast2", HostRun.NewSave(), commands.ToArray());
 			Assert.Contains("[scene] BrickBreaker", log);
 			string[] shows = log.Split("> show\n");
@@ -32,7 +32,10 @@ namespace Tests
 			int right = Enumerable.Range(low, 31 - low).OrderByDescending(i => ball[i].x).First();
 			Assert.True(ball[right].x > 2.3f && ball[right + 1].x < ball[right].x, "the ball turns back at the right edge");
 
-			Assert.Contains("Paddle (1.8, -4) sprite=Paddle", log.Substring(log.LastIndexOf("> show Paddle")));
+			string[] paddle = log.Split("> show Paddle\n");
+			Assert.StartsWith("Paddle (1.8, -4) sprite=Paddle", paddle[1]);
+			// held still near the pointer the paddle settles
+			Assert.Equal(paddle[2].Split('\n')[0], paddle[3].Split('\n')[0]);
 		}
 
 		[Fact]

@@ -21,15 +21,15 @@ namespace BrickBreaker
             mousePosition.z = 0;
             if (Input.GetMouseButton(0))
             {
-                MoveTo(checkBounds(ref mousePosition.x));
+                MoveTo(checkBounds(ref mousePosition.x), true);
             }
         }
 
-        void MoveTo(float x)
+        void MoveTo(float x, bool stopAtTarget = false)
         {
             if (Mathf.Abs(transform.position.x - x) < 0.05f)
                 return;
-            var sp = Speed * Time.deltaTime;
+            var sp = stopAtTarget ? Mathf.Min(Speed * Time.deltaTime, Mathf.Abs(transform.position.x - x)) : Speed * Time.deltaTime;
             var t = transform.position;
             t.x += x > t.x ? sp : -sp;
             t.x = checkBounds(ref t.x);
