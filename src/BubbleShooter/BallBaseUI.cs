@@ -161,6 +161,11 @@ namespace BubbleShooter
                 yield return null;
             }
 
+            if (!reduceCounter && counter != null)
+            {
+                counter.counter--;
+            }
+
             Destroy(gameObject);
             logicBase.UIDestroyed();
         }
