@@ -50,7 +50,7 @@ namespace BubbleShooter
             }
             int first = -1;
             int last = -1;
-            for (int a = 0; a < bats.Count; a++)
+            for (int a = 0; a < bats.Count && a < tiles.Count; a++)
             {
                 BatLogic bat = bats[a];
                 first = first == -1 ? a : first;
