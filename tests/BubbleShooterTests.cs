@@ -85,14 +85,16 @@ namespace Tests
 			string log = Play(1, "\"cur\":200,\"bk3\":1", "click boostCparent", "wait 1", "show InstructionsPanel", "click InstructionsPanel/Button - Exit", "wait 0.3",
 				"show BallPath", "click boostCparent", "show BallPath", "prefs", "tap 1.8 2", "wait 3",
 				"click boostAparent", "wait 1", "show BuyBoostPanel", "click BuyBoostPanel/Button - Buy", "wait 1", "prefs",
-				"click boostAparent", "wait 1", "show FIREBALL(Clone)", "prefs");
+				"click boostAparent", "wait 1", "show FIREBALL(Clone)", "show boostAparent", "prefs");
 			Assert.Contains("Text - SuperBall", After(log, "show InstructionsPanel"));
 			Assert.Contains("Text - Name (0, 2.08) text=\"SuperBall\"", After(log, "show BuyBoostPanel"));
 			Assert.Contains("Text - Price (0.31, -1.56) text=\"75\"", After(log, "show BuyBoostPanel"));
 			string bought = After(log, "prefs", 2);
 			Assert.Contains("bk1 = 3", bought);
 			Assert.Contains("cur = 125", bought);
+			Assert.DoesNotContain("bk0 =", bought);
 			Assert.Contains("FIREBALL(Clone) (0, -3.3)", After(log, "show FIREBALL(Clone)"));
+			Assert.Contains("boostAparent/Image - V", After(log, "show boostAparent"));
 			Assert.Contains("bk1 = 2", After(log, "prefs", 3));
 			// Super Aim: the aim line (drawn here for the first level's finger) runs to its end
 			int plain = Regex.Matches(After(log, "show BallPath"), "BallPathDot").Count;

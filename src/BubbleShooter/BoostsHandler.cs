@@ -128,8 +128,8 @@ namespace BubbleShooter
                 PlayerHandler.instance.IsSuperAim = 3;
             }
 
-            OnBoostSelectedChange();
             OnBoostUsed(type);
+            OnBoostSelectedChange();
 
         }
 
@@ -174,7 +174,7 @@ namespace BubbleShooter
                 PlayerPrefs.SetInt(OverRideEvents.instance.GetBoostKey((int)type), countBoost);
                 InitBoostsUI();
 
-                ActivateBoost(BoostsTypes.Non);
+                BoostActive = BoostsTypes.Non;
             };
 
             int price = GetBoostPrice(type);

@@ -176,6 +176,7 @@ namespace BubbleShooter
             MovesUsed++;
             UpdateMovesUI();
             BoostsHandler.instance.BoostActive = BoostsHandler.BoostsTypes.Non;
+            BoostsHandler.instance.InitBoostsUI();
         }
         public void CalculateBallShootData(ShootBallData data, bool isBot)
         {
