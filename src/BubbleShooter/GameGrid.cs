@@ -154,7 +154,7 @@ namespace BubbleShooter
                     
                     Tile ballCell = new Tile();
                     ballCell.X = x;
-                    ballCell.X = y;
+                    ballCell.Y = y;
 
                     ballCell.LocalPositionInParent = BallsParent.InverseTransformPoint(GetBallFirstPosition(x, y));
 
