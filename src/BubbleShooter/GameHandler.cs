@@ -368,8 +368,8 @@ namespace BubbleShooter
             if (maxLevelCompleted < LevelNumber)
                 PlayerPrefs.SetInt("mlc", LevelNumber);
 
-            int savedStars = PlayerPrefs.GetInt("lsta" + LevelNumber);
-            int savedScore = PlayerPrefs.GetInt("lsco" + LevelNumber);
+            int savedStars = PlayerPrefs.GetInt("lsta" + Common.GetCurrentGameModePrefix() + LevelNumber);
+            int savedScore = PlayerPrefs.GetInt("lsco" + Common.GetCurrentGameModePrefix() + LevelNumber);
             int starsDelta = 0;
             if (savedStars < GetStarsCount())
             {
