@@ -300,7 +300,9 @@ namespace BubbleShooter
                 ObjectiveData data = new ObjectiveData();
 
                 data.type = int.Parse(dropdown.options[dropdown.value].text);
-                data.count = int.Parse(amount.text);
+                int count;
+                int.TryParse(amount.text, out count);
+                data.count = count;
 
                 list.Add(data);
             }
@@ -611,8 +613,19 @@ namespace BubbleShooter
                 }
             }
 
+            int colorLimit;
+            if (!int.TryParse(ColorsInputField.text, out colorLimit))
+            {
+                if (showMessage)
+                {
+                    SaveAndReadFromFile.instance.MessegeDisplayText.transform.parent.gameObject.SetActive(true);
+                }
+                SaveAndReadFromFile.instance.MessegeDisplayText.text = "no colors limit entered";
+                return false;
+            }
+
             //  ui count
-            if (int.Parse(ColorsInputField.text) < minimumColorRequired)
+            if (colorLimit < minimumColorRequired)
             {
                 if (showMessage)
                 {
