@@ -90,7 +90,7 @@ namespace BubbleShooter
                 }
             };
 
-            if (AnalizedObjectives.Count == 0)
+            if (waitForObjectivesActionsList != null)
                 waitForObjectivesActionsList.Add(fullWork);
             else
                 fullWork();
