@@ -134,6 +134,10 @@ namespace BubbleShooter
             }
 
 
+            if (!reduceCounter && counter != null)
+            {
+                counter.counter--;
+            }
             Destroy(this.gameObject);
             logicBase.UIDestroyed();
         }
