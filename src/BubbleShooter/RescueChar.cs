@@ -88,6 +88,7 @@ namespace BubbleShooter
 				}
 				yield return null;
 			}
+			Destroy(base.gameObject);
 		}
 	}
 }
