@@ -30,7 +30,7 @@ namespace BubbleShooter {
                 parts[i].GetUI().transform.SetParent(this.transform);
             }
 
-            int angel = (int)this.transform.localEulerAngles.z - 60;
+            int angel = Mathf.RoundToInt(this.transform.localEulerAngles.z) - 60;
             Vector3 startRot = this.transform.localEulerAngles;
             float startTime = Time.time;
             float normalize = 0;
