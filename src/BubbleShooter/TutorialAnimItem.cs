@@ -68,7 +68,7 @@ namespace BubbleShooter
             float multiply = Vector3.Distance(fromPos, toPos) /0.75f;
             while (normalize < 1f)
             {
-                normalize = ((Time.time - startTime) /(0.2f*multiply));
+                normalize = multiply > 0f ? ((Time.time - startTime) /(0.2f*multiply)) : 1f;
                 normalize = normalize > 1 ? 1 : normalize;
                 transform.position = Vector3.Lerp(fromPos, toPos, normalize);
                 yield return null;
