@@ -88,6 +88,8 @@ namespace BubbleShooter
 
         void DestroyWind()
         {
+            if (WindEffectList == null)
+                WindEffectList = new List<GameobjectNumberRef>();
             for (int i = 0; i < WindEffectList.Count; i++)
             {
                 Destroy(WindEffectList[i].obj);
