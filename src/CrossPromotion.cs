@@ -110,6 +110,7 @@ public class CrossPromotion : MonoBehaviour {
             Texture2D myTexture = ((DownloadHandlerTexture)www.downloadHandler).texture;
             ProssecImageData(myTexture, package);
         }
+        www.Dispose();
     }
 
     void ProssecImageData(Texture2D texture, string package)
