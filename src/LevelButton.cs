@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -62,9 +63,9 @@ public class LevelButton : MonoBehaviour
         {
             if (!string.IsNullOrEmpty(LevelsMapData.GetData().GetMeta()["lvl_btn_number_pos"]))
             {
-                float x = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_number_pos"].Value.Split(',')[0]);
-                float y = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_number_pos"].Value.Split(',')[1]);
-                float z = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_number_pos"].Value.Split(',')[2]);
+                float x = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_number_pos"].Value.Split(',')[0], CultureInfo.InvariantCulture);
+                float y = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_number_pos"].Value.Split(',')[1], CultureInfo.InvariantCulture);
+                float z = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_number_pos"].Value.Split(',')[2], CultureInfo.InvariantCulture);
                 LevelNumber.transform.localPosition = new Vector3(x, y, z);
             }
             if (!string.IsNullOrEmpty(LevelsMapData.GetData().GetMeta()["lvl_btn_number_size"]))
@@ -73,15 +74,15 @@ public class LevelButton : MonoBehaviour
             }
             if (!string.IsNullOrEmpty(LevelsMapData.GetData().GetMeta()["lvl_btn_n_scale"]))
             {
-                mult = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_n_scale"].Value);
+                mult = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_n_scale"].Value, CultureInfo.InvariantCulture);
             }
             if (!string.IsNullOrEmpty(LevelsMapData.GetData().GetMeta()["lvl_btn_h1_scale"]))
             {
-                m_ceff1 = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_h1_scale"].Value);
+                m_ceff1 = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_h1_scale"].Value, CultureInfo.InvariantCulture);
             }
             if (!string.IsNullOrEmpty(LevelsMapData.GetData().GetMeta()["lvl_btn_h2_scale"]))
             {
-                m_ceff2 = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_h2_scale"].Value);
+                m_ceff2 = float.Parse(LevelsMapData.GetData().GetMeta()["lvl_btn_h2_scale"].Value, CultureInfo.InvariantCulture);
             }
         }
 
