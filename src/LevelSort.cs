@@ -237,6 +237,10 @@ public class LevelSort : MonoBehaviour
             }
             LevelSortMeta meta = new LevelSortMeta(lvlJson, i);
             var newPath = SaveAndReadFromFile.GetRootProjectPath() + "JsonMatchThreeTwo/1/meta_unsorted/";
+            if (!Directory.Exists(newPath))
+            {
+                Directory.CreateDirectory(newPath);
+            }
             File.WriteAllText(newPath + meta.levelSource + ".txt", meta.ToString());
         }
     }
