@@ -28,9 +28,9 @@ public class LevelsMapCreator : MonoBehaviour
         {
             cachedResources = new Dictionary<string, System.Object>();
         }
-        if (!cachedResources.ContainsKey(path))
+        if (!cachedResources.ContainsKey(path) || cachedResources[path] == null)
         {
-            cachedResources.Add(path, Resources.Load(path));
+            cachedResources[path] = Resources.Load(path);
         }
         return cachedResources[path];
     }
@@ -110,6 +110,8 @@ public class LevelsMapCreator : MonoBehaviour
     }
     static JSONNode InjectAssets(int mapID)
     {
+        cachedResources = null;
+
         if (Directory.Exists(Application.dataPath + "/Resources/MapAssets"))
         {
             Directory.Delete(Application.dataPath + "/Resources/MapAssets", true);
@@ -259,6 +261,10 @@ public class LevelsMapCreator : MonoBehaviour
 
     void JsonToView()
     {
+        if (current == null)
+        {
+            return;
+        }
 
         RectTransform canvas = GameObject.Find("Canvas").GetComponent<RectTransform>();
         Vector2 childWidth = new Vector2(canvas.sizeDelta.x, 1600 * (canvas.sizeDelta.x / 1000.0f));
