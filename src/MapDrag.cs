@@ -82,7 +82,7 @@ public class MapDrag : MonoBehaviour {
             lastMousePosition = mousePosition;
             return;
         }
-        mouseDownPos.x = 10000;
+        mouseDownPos.y = 10000;
 
         DragBy(mousePosition.y - lastMousePosition.y);
         lastMousePosition = mousePosition;
