@@ -72,6 +72,7 @@ namespace MatchThree
             {
                 return;
             }
+            MovesUsed++;
             if(GameHandler.instance.MaxMoves > 50)
             {
                 GameHandler.instance.MaxMoves = 50;
