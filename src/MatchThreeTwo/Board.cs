@@ -828,11 +828,10 @@ namespace MatchThreeTwo
 
             PlayObjectBaseLogic retMain = CreatePlayObject<PlayObjectBaseLogic>(mainType, customID);
 
-            retMain.customID = customID;
-            retMain.createdFromSaveState = createdFromSaveState;
-
             if (retMain != null)
             {
+                retMain.customID = customID;
+                retMain.createdFromSaveState = createdFromSaveState;
                 retMain.SetTile(tile);
                 retMain.SetTypes(mainType, subType);
                 if (GameHandler.instance.OnlyLogic == false)
@@ -849,7 +848,7 @@ namespace MatchThreeTwo
                     }
                 }
             }
-            if (disableEvents == false)
+            if (disableEvents == false && retMain != null)
             {
                 retMain.OnCreate();
             }
