@@ -83,6 +83,7 @@ namespace MatchThreeTwo
         protected override void OnDestroy(bool disableEvents)
         {
             GameHandler.instance.OnFallDownFinish.Remove(this);
+            GameHandler.instance.OnMoveFinishEvent -= OnMoveFinish;
             base.OnDestroy(disableEvents);
         }
 
