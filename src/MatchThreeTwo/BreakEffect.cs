@@ -166,7 +166,7 @@ namespace MatchThreeTwo
             for (int i = 0; i < shapes.Count; i++)
             {
                 var texture = shapes[i].CreateTexture();
-                var sprite = Sprite.Create(shapes[i].CreateTexture(), new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
+                var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
 
                 var go = new GameObject();
                 var spriteMask = go.AddComponent<SpriteMask>();
@@ -182,7 +182,7 @@ namespace MatchThreeTwo
 
                 var child = new GameObject();
                 var spriteRender = child.AddComponent<SpriteRenderer>();
-                spriteRender.sortingLayerID = SortingLayer.GetLayerValueFromID((int)SYSTEM_SORTING_TYPE.UI);
+                spriteRender.sortingLayerID = SortingLayerHelper.GetID(SYSTEM_SORTING_TYPE.UI);
                 spriteRender.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
                 spriteRender.GetComponent<SpriteRenderer>().sprite = ReferanceHandler.instance.Items[0];
                 child.transform.SetParent(go.transform);
