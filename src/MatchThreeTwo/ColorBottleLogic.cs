@@ -22,7 +22,7 @@ namespace MatchThreeTwo
             bool hitByParentIsBoost = hitter.parent == null || hitter.parent.hitData == null || (!hitter.parent.hitData.playObject.GetIsBoost()
                 && !hitter.parent.hitData.playObject.GetIsHitAsBoost());
 
-            bool hitByBoost = hitter != null || hitter.hitData != null || (!hitter.hitData.playObject.GetIsBoost()
+            bool hitByBoost = hitter == null || hitter.hitData == null || (!hitter.hitData.playObject.GetIsBoost()
                 && !hitter.hitData.playObject.GetIsHitAsBoost());
 
             if (!changed && (!hitByParentIsBoost || !hitByBoost))
