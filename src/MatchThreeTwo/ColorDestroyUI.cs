@@ -152,7 +152,7 @@ namespace MatchThreeTwo
         {
             List<HitTreeData> list = new List<HitTreeData>(data.childrens);
 
-            for (int i = list.Count - 1; i >= 1; i--)
+            for (int i = list.Count - 1; i >= 0; i--)
             {
                 if (list[i].hitData.tile.GetMainObject() == null)
                 {
