@@ -126,7 +126,7 @@ public class JarLineBoxesUI : PlayObjectBaseUI
         for (int i = 0; i < objectLogic.CurrentTiles.Count; i++){
             ExplodeEffect ee = ReferanceHandler.Get(ReferanceHandler.instance.ItemExplodeEffect).GetComponent<ExplodeEffect>();
             ee.gameObject.SetActive(true);
-            ee.transform.position = this.transform.position;
+            ee.transform.position = GraphicHelper.GetPositionInBoardWorld(objectLogic.CurrentTiles[i].GetX(), objectLogic.CurrentTiles[i].GetY());
             ee.transform.localScale = this.transform.lossyScale;
             ee.ShowEffect(GetComponentInChildren<SpriteRenderer>().sprite, false);
         }
