@@ -147,7 +147,9 @@ namespace MatchThreeTwo
 			for (int i = 0; i < objectLogic.CurrentTiles.Count; i++) {
 				ExplodeEffect ef = ReferanceHandler.Get (ReferanceHandler.instance.ItemExplodeEffect).GetComponent<ExplodeEffect> ();
 				ef.gameObject.SetActive (true);
-				ef.transform.position = transform.position;
+				ef.transform.position = GraphicHelper.GetPositionInBoardWorld (
+					objectLogic.CurrentTiles [i].GetX (),
+					objectLogic.CurrentTiles [i].GetY ());
 				ef.transform.localScale = transform.lossyScale;
 				ef.ShowEffect (GetComponentInChildren<SpriteRenderer>().sprite);
 			}
