@@ -52,5 +52,11 @@ public class LightbulbLogic : PlayObjectBaseLogic
         }
         base.OnHit(hitter, counter, ignoreCreation);
     }
+
+    protected override void OnDestroy(bool disableEvents)
+    {
+        GameHandler.instance.OnMoveFinishEvent -= OnMoveFinish;
+        base.OnDestroy(disableEvents);
+    }
 }
 }
