@@ -180,6 +180,8 @@ namespace Tests
 				Assert.Equal("Five COLOR_DESTROY", game.Shape(2, (2, 0), (2, 1), (2, 2), (2, 3), (2, 4)));
 				Assert.Equal("FiveNotLine BOMB", game.Shape(2, (4, 0), (4, 1), (4, 2), (5, 2), (6, 2)));
 				Assert.Equal("Seven COLOR_SWITCH", game.Shape(2, (6, 4), (6, 5), (6, 6), (6, 7), (6, 8), (7, 6), (8, 6)));
+				// a gap in the line: the cells beyond it are no part of the match
+				Assert.Equal("Three NON", game.Shape(2, (8, 0), (8, 1), (8, 3), (8, 4), (8, 5)));
 			}
 		}
 

@@ -409,6 +409,10 @@ namespace MatchThreeTwo
                     }
                 }
 
+                for (int j = -1; j > -xAmount; j--)
+                    if (rowX[j + xAmount] == null)
+                        rowX[j + xAmount - 1] = null;
+
                 for (int j = -xAmount + 1; j < xAmount; j++)
                 {
                     var index = j + xAmount - 1;
@@ -418,6 +422,10 @@ namespace MatchThreeTwo
                     if (j > 0 && rowX[index - 1] == null)
                         rowX[index] = null;
                 }
+
+                for (int j = -1; j > -yAmount; j--)
+                    if (rowY[j + yAmount] == null)
+                        rowY[j + yAmount - 1] = null;
 
                 for (int j = -yAmount + 1; j < yAmount; j++)
                 {
