@@ -281,7 +281,7 @@ namespace MatchThreeTwo
                     }
                     else
                     {
-                        transform.position = Vector3.Lerp(farPos, center, (normalize - phaseA) * ((1f - phaseA) / 1f));
+                        transform.position = Vector3.Lerp(farPos, center, (normalize - phaseA) / (1f - phaseA));
                     }
                     if (normalize < 1f)
                     {
@@ -384,7 +384,7 @@ namespace MatchThreeTwo
                     {
                         r.sortingOrder += 10;
                     }
-                    CurveLerp.Add(sub, clone);
+                    CurveLerp.Add(sub, g);
                 }
 
                 float the_width = LevelObjectives.instance.GetObjectiveWidth(objectLogic);
