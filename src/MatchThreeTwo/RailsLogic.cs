@@ -143,11 +143,16 @@ namespace MatchThreeTwo
                 return false;
             }
             bool returnValue = false;
+            List<PlayObjectBaseLogic> objectsOnRails = new List<PlayObjectBaseLogic>();
+            for (int a = 0; a < logics.Count; a++)
+            {
+                objectsOnRails.Add(logics[a].CurrentTile.GetMainObject());
+            }
             for (int a = logics.Count - 1; a >= 0; a--)
             {
                 RailsLogic l = logics[a];
                 Tile curTile = l.CurrentTile;
-                PlayObjectBaseLogic objectLogic = l.CurrentTile.GetMainObject();
+                PlayObjectBaseLogic objectLogic = objectsOnRails[a];
                 if (objectLogic != null)
                 {
                     objectLogic.SetTile(l.MoveTo);
