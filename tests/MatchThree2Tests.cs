@@ -90,7 +90,7 @@ namespace Tests
 		[Fact]
 		public void WinSpendsMovesLeftSavesStarsAndScoreAndGoesBackToTheMap()
 		{
-			string log = Run("\"mlc\":3", Play(4, "click TutorialInGamePanel/Button - Exit", "wait 1", Drag(4, 1, 4, 0), "wait 5", "click Button - TapToSkip", "wait 5",
+			string log = Run("\"mlc\":3", Play(4, "click TutorialInGamePanel/Button - Exit", "wait 1", Drag(4, 1, 4, 0), "wait 5", "click Button - TapToSkip", "wait 8",
 				"show Text - Moves", "show GameOverPanel", "prefs", "wait 1", "click GameOverPanel/Button - NextReplay", "wait 2", "show Level 5"));
 			Assert.Contains("text=\"0\"", Block(log, "show Text - Moves"));
 			string over = Block(log, "show GameOverPanel");

@@ -80,8 +80,11 @@ namespace MatchThreeTwo
                         if (tasks[i].IsFinish())
                         {
                             tasks[i].Act();
-                            if (tasks[i].canRemove) tasks[i] = null;
-                            update = true;
+                            if (tasks[i].canRemove)
+                            {
+                                tasks[i] = null;
+                                update = true;
+                            }
                         }
                     }
                 }
