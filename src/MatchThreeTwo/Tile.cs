@@ -948,7 +948,7 @@ namespace MatchThreeTwo
                     continue;
                 if (ObjectsInTile[i].GetCanBeHit(data))
                 {
-                    if (ObjectsInTile[i].GetLogicHitCountOnTile(this))
+                    if (ObjectsInTile[i].GetDestroyPriority() == priority && ObjectsInTile[i].GetLogicHitCountOnTile(this))
                     {
                         ObjectsInTile[i].SetLogicHitCountOnTile(this);
                         
@@ -1100,6 +1100,7 @@ namespace MatchThreeTwo
         {
             int progressObjectiveCount = 0;
             int progressEaseObjectiveCount = 0;
+            bool columnCounted = false;
 
             for (int i = 0; i < ObjectsInTile.Count; i++)
             {
@@ -1118,7 +1119,8 @@ namespace MatchThreeTwo
 
                 // Tiles returned for this column that sit higher than this tile add one objective
                 // for each toy or helicopter they hold. These objects are not stamped.
-                List<Tile> colTilesWithOffset = Board.instance.GetRowX(GetX(), 0);
+                List<Tile> colTilesWithOffset = columnCounted ? new List<Tile>() : Board.instance.GetRowX(GetX(), 0);
+                columnCounted = true;
                 for (int n = 0; n < colTilesWithOffset.Count; n++)
                 {
                     if (colTilesWithOffset[n].GetY() <= GetY())
