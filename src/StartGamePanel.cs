@@ -196,6 +196,7 @@ public class StartGamePanel : MenuPanel, IManageStart
 		for (int i = 0; i < Stars.Length; i++)
 		{
 			Stars[i].localScale = Vector3.zero;
+			Stars[i].gameObject.SetActive(i < starsCount);
 		}
 		Show();
 	}
