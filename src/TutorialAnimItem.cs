@@ -191,7 +191,7 @@ public class TutorialAnimItem : MonoBehaviour
 
         while (normalize < 1)
         {
-            normalize = (Time.time - startTime) / (.2f * multiply);
+            normalize = multiply > 0 ? (Time.time - startTime) / (.2f * multiply) : 1;
             if (normalize > 1)
             {
                 normalize = 1;
