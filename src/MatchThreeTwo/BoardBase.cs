@@ -548,7 +548,7 @@ namespace MatchThreeTwo
                 }
             };
 
-            if (AnalizedObjectives.Count == 0)
+            if (waitForObjectivesActionsList != null)
             {
                 waitForObjectivesActionsList.Add(calculate);
             }
