@@ -52,6 +52,7 @@ namespace MatchThreeTwo
 
                 if (cubesToCollect <= 0 && !oneDestroyed)
                 {
+                    oneDestroyed = true;
                     canExplode = true;
                     forceHitOnFinishMatch = true;
                     for (int i = 0; i < GameHandler.instance.OnPlayobjectDestroyedEvents.Count; i++)
