@@ -34,7 +34,7 @@ namespace MatchThreeTwo
                 {
                     currentHelicopterUI.DestroySelfDisableEffect(true, false);
                     itemMoved = true;
-                    logics.RemoveAt(i);
+                    logics.Remove(currentHelicopterUI);
                 }
                 else if (!ignoreCreationAndMove)
                 {
@@ -69,6 +69,7 @@ namespace MatchThreeTwo
 
         protected override void OnDestroy(bool disableEvents)
         {
+            logics.Remove(this);
             base.OnDestroy(disableEvents);
         }
 
