@@ -981,10 +981,10 @@ namespace BlockBlastTwo
 				{
 					PlayObjectBaseLogic playObject = CreatePlayObject<PlayObjectBaseLogic>(mainType,customID);
 
-					playObject.customID = customID;
-					playObject.createdFromSaveState = createdFromSaveState;
 					if (playObject != null)
 					{
+						playObject.customID = customID;
+						playObject.createdFromSaveState = createdFromSaveState;
 						playObject.SetTile(tile);
 						playObject.SetTypes(mainType, subType);
 
@@ -1003,7 +1003,7 @@ namespace BlockBlastTwo
 						}
 					}
 
-					if (!disableEvents)
+					if (!disableEvents && playObject != null)
 					{
 						playObject.OnCreate();
 					}
