@@ -4,6 +4,7 @@ using UnityEngine;
 using System.IO;
 using SimpleJSON;
 using System;
+using System.Globalization;
 using UnityEngine.UI;
 
 
@@ -299,7 +300,7 @@ public class LevelsMapCreator : MonoBehaviour
                 pos.SetParent(view);
                 pos.sizeDelta = new Vector3(100, 100);
                 pos.localScale = Vector3.one;
-                pos.localPosition = new Vector3(float.Parse(current[index.ToString()]["Pos"][index2.ToString()]["x"]), float.Parse(current[index.ToString()]["Pos"][index2.ToString()]["y"]), float.Parse(current[index.ToString()]["Pos"][index2.ToString()]["z"]));
+                pos.localPosition = new Vector3(float.Parse(current[index.ToString()]["Pos"][index2.ToString()]["x"], CultureInfo.InvariantCulture), float.Parse(current[index.ToString()]["Pos"][index2.ToString()]["y"], CultureInfo.InvariantCulture), float.Parse(current[index.ToString()]["Pos"][index2.ToString()]["z"], CultureInfo.InvariantCulture));
                 pos.GetComponent<Image>().sprite = buttonSprite;// since there is no button pics
             }
 
@@ -355,10 +356,10 @@ public class LevelsMapCreator : MonoBehaviour
 
 
         map_object.SetParent(parent);
-        map_object.sizeDelta = new Vector2(float.Parse(json["sizeDelta"]["x"].Value), float.Parse(json["sizeDelta"]["y"].Value));
-        map_object.localScale = new Vector3(float.Parse(json["scale"]["x"].Value), float.Parse(json["scale"]["y"].Value), float.Parse(json["scale"]["z"].Value));
-        map_object.localEulerAngles = new Vector3(float.Parse(json["rotation"]["x"].Value), float.Parse(json["rotation"]["y"].Value), float.Parse(json["rotation"]["z"].Value));
-        map_object.localPosition = new Vector3(float.Parse(json["position"]["x"].Value), float.Parse(json["position"]["y"].Value), float.Parse(json["position"]["z"].Value));
+        map_object.sizeDelta = new Vector2(float.Parse(json["sizeDelta"]["x"].Value, CultureInfo.InvariantCulture), float.Parse(json["sizeDelta"]["y"].Value, CultureInfo.InvariantCulture));
+        map_object.localScale = new Vector3(float.Parse(json["scale"]["x"].Value, CultureInfo.InvariantCulture), float.Parse(json["scale"]["y"].Value, CultureInfo.InvariantCulture), float.Parse(json["scale"]["z"].Value, CultureInfo.InvariantCulture));
+        map_object.localEulerAngles = new Vector3(float.Parse(json["rotation"]["x"].Value, CultureInfo.InvariantCulture), float.Parse(json["rotation"]["y"].Value, CultureInfo.InvariantCulture), float.Parse(json["rotation"]["z"].Value, CultureInfo.InvariantCulture));
+        map_object.localPosition = new Vector3(float.Parse(json["position"]["x"].Value, CultureInfo.InvariantCulture), float.Parse(json["position"]["y"].Value, CultureInfo.InvariantCulture), float.Parse(json["position"]["z"].Value, CultureInfo.InvariantCulture));
 
         if (hasSprite)
         {
