@@ -206,7 +206,11 @@ namespace BubbleShooter
             int level = 0;
             if (LevelInputField.text.Length > 0)
             {
-                level = int.Parse(LevelInputField.text);
+                if (!int.TryParse(LevelInputField.text, out level))
+                {
+                    ShowError("invalid level");
+                    return;
+                }
                 LevelInputField.text = (level + 1).ToString();
             }
             LoadLevel();
@@ -217,7 +221,11 @@ namespace BubbleShooter
             int level = 0;
             if (LevelInputField.text.Length > 0)
             {
-                level = int.Parse(LevelInputField.text);
+                if (!int.TryParse(LevelInputField.text, out level))
+                {
+                    ShowError("invalid level");
+                    return;
+                }
             }
 
             else
@@ -1177,7 +1185,11 @@ namespace BubbleShooter
 
             if (LevelInputField.text.Length > 0)
             {
-                level = int.Parse(LevelInputField.text);
+                if (!int.TryParse(LevelInputField.text, out level))
+                {
+                    ShowError("invalid level");
+                    return;
+                }
             }
 
             else
