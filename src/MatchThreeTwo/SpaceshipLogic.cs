@@ -42,6 +42,7 @@ namespace MatchThreeTwo
                 }
                 int firstTile = -1;
                 int lastTile = -1;
+                int validCount = 0;
                 for (int i = 0; i < spaceShips.Count; i++)
                 {
                     SpaceshipLogic current = spaceShips[i];
@@ -49,6 +50,11 @@ namespace MatchThreeTwo
                     {
                         continue;
                     }
+                    if (validCount == allTiles.Count)
+                    {
+                        break;
+                    }
+                    validCount++;
                     firstTile = firstTile == -1 ? i : firstTile;
                     lastTile = i;
                 }
