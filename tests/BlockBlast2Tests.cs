@@ -12,7 +12,7 @@ using Kind = BlockBlastTwo.PlayObjectBaseLogic.PlayObjectType;
 
 namespace Tests
 {
-	// Block Blast Two (issue: play a level from the map to its end). Levels (Assets/BlockBlast2): 1 pairs,
+	// Block Blast Two: play a level from the map to its end. Levels (Assets/BlockBlast2): 1 pairs,
 	// 2 a plus of five with boxes, 3 a plus of seven with jails, ice and a missile beside a bomb, 4 a plus
 	// of nine with balloons, 5 a checkerboard of two colours with two moves. Tile (x, y) is at world
 	// (-2.4 + 0.6 x, -2.05 + 0.6 y).

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	// Bubble Shooter (issue: play a level from the map to its end). The cannon shoots from (0, -3.3);
+	// Bubble Shooter: play a level from the map to its end. The cannon shoots from (0, -3.3);
 	// level 1 hangs red groups (BubblesSprites[0]) with a blue and a green below the right one.
 	public class BubbleShooterTests
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	// The fragments (issue: Brick Breaker runs in its own scene, Block Puzzle gives its shapes)
+	// The fragments: Brick Breaker runs in its own scene, Block Puzzle gives its shapes
 	public class FragmentsTests
 	{
 		[Fact]

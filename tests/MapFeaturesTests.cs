@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-	// Map features and events (issue: daily reward, prizes, count and chest events, hill event map, decorations)
+	// Map features and events: daily reward, prizes, count and chest events, hill event map, decorations
 	public class MapFeaturesTests
 	{
 		static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-	// The start (issue: each game opens its level map, and a level button starts the level)
+	// The start: each game opens its level map, and a level button starts the level
 	public class MapTests
 	{
 		[Theory]

@@ -12,7 +12,7 @@ using Color = MatchThreeTwo.PlayObjectBaseLogic.PlayObjectColor;
 
 namespace Tests
 {
-	// Match Three Two: play a level from the map to its end (issue 5). Levels: 1 basics, 2 shapes, 3 elements,
+	// Match Three Two: play a level from the map to its end. Levels: 1 basics, 2 shapes, 3 elements,
 	// 4 a quick win, 5 one move. Tiles are 0.6 apart; (0, 0) is the bottom-left tile at (-2.41, -2.06).
 	public class MatchThree2Tests
 	{

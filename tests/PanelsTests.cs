@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	// The shared panels (issue: pause, sound, back key, game over, out of moves, lives, shop, piggy bank)
+	// The shared panels: pause, sound, back key, game over, out of moves, lives, shop, piggy bank
 	public class PanelsTests
 	{
 		/// <summary>Three moves in a row in level 1 of each game (taps on a group, shots, swaps).</summary>

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Tests
 {
-	// Editor tools (issue: level builders, random levels, bots, board states, configs, map and level batch
-	// tools). The sample project folder tests/ToolsData/project is copied to <save>/project (the default
+	// Editor tools: level builders, random levels, bots, board states, configs, map and level batch
+	// tools. The sample project folder tests/ToolsData/project is copied to <save>/project (the default
 	// SaveAndReadFromFile.GetRootProjectPath), and a game's data to a copy given with --data where a tool writes it.
 	public class ToolsTests
 	{

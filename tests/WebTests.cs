@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	// The web servers' stand-in and the jobs that talk to it (issue: bonus levels, contact us, cross promotion, level builder).
+	// The web servers' stand-in and the jobs that talk to it: bonus levels, contact us, cross promotion, level builder.
 	// The start runs the stand-in server with its data under <save>/server (README, "The web servers' stand-in").
 	public class WebTests
 	{
