@@ -409,32 +409,25 @@ namespace MatchThreeTwo
                     }
                 }
 
-                for (int j = -1; j > -xAmount; j--)
-                    if (rowX[j + xAmount] == null)
-                        rowX[j + xAmount - 1] = null;
-
-                for (int j = -xAmount + 1; j < xAmount; j++)
+                // From the starter outwards on both sides, so a gap cuts off everything beyond it.
+                for (int j = 1; j < xAmount; j++)
                 {
-                    var index = j + xAmount - 1;
+                    var center = xAmount - 1;
 
-                    if (j < 0 && rowX[index + 1] == null)
-                        rowX[index] = null;
-                    if (j > 0 && rowX[index - 1] == null)
-                        rowX[index] = null;
+                    if (rowX[center - j + 1] == null)
+                        rowX[center - j] = null;
+                    if (rowX[center + j - 1] == null)
+                        rowX[center + j] = null;
                 }
 
-                for (int j = -1; j > -yAmount; j--)
-                    if (rowY[j + yAmount] == null)
-                        rowY[j + yAmount - 1] = null;
-
-                for (int j = -yAmount + 1; j < yAmount; j++)
+                for (int j = 1; j < yAmount; j++)
                 {
-                    var index = j + yAmount - 1;
+                    var center = yAmount - 1;
 
-                    if (j < 0 && rowY[index + 1] == null)
-                        rowY[index] = null;
-                    if (j > 0 && rowY[index - 1] == null)
-                        rowY[index] = null;
+                    if (rowY[center - j + 1] == null)
+                        rowY[center - j] = null;
+                    if (rowY[center + j - 1] == null)
+                        rowY[center + j] = null;
                 }
 
                 for (int j = rowX.Count - 1; j >= 0; j--)
