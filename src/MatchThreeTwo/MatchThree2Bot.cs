@@ -415,6 +415,8 @@ namespace MatchThreeTwo
             {
                 hintList.AddRange(hints[hintsColor]);
             }
+            if (hintList.Count == 0)
+                return null;
 
 #region strategy feature scoring
             
